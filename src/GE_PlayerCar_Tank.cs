@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class GE_PlayerCar_Tank : GE_PlayerCar {
+
+	public MeshRenderer[] treadRenderers;
+	public ParticleSystem[] particleSystems;
+	float _treadOffset;
+	public GameObject _turretObject;
+	public bool _turretIndependent = true;
+	public float _turrentRotationSpeed = 1f;
+
+	public override void Update () {
+		base.Update ();
+		// Scrolls the tread texture with speed, wrapping from 0.05 back to -0.13.
+		_treadOffset += velocity.magnitude * 0.02f;
+		if (_treadOffset > 0.05f) {
+			_treadOffset = -0.13f;
+		}
+		for (int i = 0; i < treadRenderers.Length; i++) {
+			treadRenderers[i].material.SetTextureOffset("_MainTex", new Vector2(0f, _treadOffset));
+		}
+		// Fires whenever the integer distance is a multiple of 1000 past 900, on every frame that
+		// stays on that value, so one mark can fire more than once.
+		if (GE_GameEngine.instance != null && (int)GE_GameEngine.instance.getPlayerDist() % 1000 == 0 && GE_GameEngine.instance.getPlayerDist() > 900f) {
+			FireCannon();
+		}
+		if (!isInUI && _turretIndependent && velocity.magnitude > 0 && !replayMode) {
+			// The turret faces the motion direction turned -90 degrees about up, which suits a
+			// model whose forward points sideways.
+			_turretObject.transform.rotation = Quaternion.Lerp(_turretObject.transform.rotation, Quaternion.LookRotation(Quaternion.AngleAxis(-90,transform.up) * _motionVec.normalized), _turrentRotationSpeed * MGTime.deltaTime);
+		}
+	}
+
+	public void FireCannon () {
+		foreach (ParticleSystem p in particleSystems) {
+			p.Emit(120);
+		}
+	}
+}
