@@ -176,7 +176,7 @@ public class GE_PlayerCar:MGBaseObject{
 		if (GE_GameEngine.instance == null) {
 			return;
 		}
-		if (GE_GameEngine.instance.engineMode == eEngineMode.BEGIN_GAME) {
+		if (GE_GameEngine.instance.engineMode == ENGINE_MODE.intro) {
 			return;
 		}
 		if (isInUI) {

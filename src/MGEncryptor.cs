@@ -76,7 +76,8 @@ public class MGEncryptor
 			
 			CryptoStream cStream = new CryptoStream(mStream, cTransform, CryptoStreamMode.Read);
 			byte[] fromEncrypt = new byte[encryptedPortion.Length];
-			int bytesRead = cStream.Read(fromEncrypt, 0, fromEncrypt.Length);
+			int bytesRead = 0, n;
+			while ((n = cStream.Read(fromEncrypt, bytesRead, fromEncrypt.Length - bytesRead)) > 0) bytesRead += n;
 			
 			System.Text.UTF8Encoding utf8 = new System.Text.UTF8Encoding();
             decrypted = utf8.GetString(fromEncrypt, 0, bytesRead);

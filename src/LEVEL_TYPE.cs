@@ -1,0 +1,1 @@
+public enum LEVEL_TYPE {forest, city, gymkhana, ice, desert, tutorial};

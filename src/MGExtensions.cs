@@ -1,0 +1,7 @@
+namespace MGExtensions
+{
+	// The framework's extension namespace; the game imports it but needs none of its members.
+	internal static class MGExtensionsInfo
+	{
+	}
+}
