@@ -33,6 +33,7 @@ public class GE_Analytics
 	}
 	
     private static void LogException(string desc, bool isFatal) {
+		if (!_enabled) return;
 		_analytics.LogException(desc, isFatal);
 	}
 	
@@ -41,6 +42,7 @@ public class GE_Analytics
 	}
 	
     private static void LogScreen(string title) {
+		if (!_enabled) return;
 		_analytics.LogScreen(title);
 	}
 	
@@ -49,10 +51,12 @@ public class GE_Analytics
 	}
 	
     private static void LogTiming(string timingCategory, long timingInterval, string timingName, string timingLabel) {
+		if (!_enabled) return;
 		_analytics.LogTiming(timingCategory, timingInterval, timingName, timingLabel);
 	}
 	
     private static void LogTransaction(string transID, string affiliation, double revenue, double tax, double shipping) {
+		if (!_enabled) return;
 		_analytics.LogTransaction(transID, affiliation, revenue, tax, shipping);
 	}
 	

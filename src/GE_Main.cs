@@ -41,7 +41,6 @@ public class GE_Main : MonoBehaviour
 		assets.init();
 		assets.loadMainAssets();
 
-		// LogEvent needs the analytics object even when analytics are disabled (web demo).
 		GE_Analytics.init(analytics);
 		if (autoWebDemo)
 			GE_Analytics.disable();
@@ -84,6 +83,7 @@ public class GE_Main : MonoBehaviour
 			GE_GameEngine engine = Instantiate(GE_Assets.instance.engineTransform).GetComponent<GE_GameEngine>();
 			engine.init();
 			engine.doWebDemo();
+			engine.skipFirstTouch();
 			currentLevelType = LEVEL_TYPE.gymkhana;
 			MGMenuSystem.instance.openUIScreen<UI_Screen_Gameplay>();
 		} else if (!GE_GameSettings.hasPlayedTutorial) {
@@ -98,7 +98,8 @@ public class GE_Main : MonoBehaviour
 	{
 		CALVAVEX_CrossPromotion.Initialize();
 		CALVAVEX_CrossPromotion.Instance.LoadServerData();
-		if (crossPromotionAllowed())
+		// Its first call only marks the first launch (no banner), so it is made during the tutorial too.
+		if (crossPromotionAllowed() || PlayerPrefs.GetInt("CrossPromoTimeFirst", 0) == 0)
 			CALVAVEX_CrossPromotion.CreateCrossPromotion();
 	}
 

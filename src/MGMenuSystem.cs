@@ -14,6 +14,7 @@ public class MGMenuSystem : MGCoreSystem
 	protected Camera _uiCamera;
 	MGUIScreenBase _currentScreen;
 	Dictionary<Type, MGUIScreenBase> _screens = new Dictionary<Type, MGUIScreenBase>();
+	List<Type> _trail = new List<Type>();
 
 	bool _touching = false;
 	Vector3 _lastTouch;
@@ -41,6 +42,11 @@ public class MGMenuSystem : MGCoreSystem
 
 	public virtual void openUIScreen<T>(string customInputVal = "") where T : MGUIScreenBase
 	{
+		openScreen(typeof(T), customInputVal);
+	}
+
+	void openScreen(Type type, string customInputVal)
+	{
 		if (_currentScreen != null)
 		{
 			_currentScreen.closeScreen();
@@ -49,13 +55,13 @@ public class MGMenuSystem : MGCoreSystem
 		_captured = null;
 
 		MGUIScreenBase screen;
-		if (!_screens.TryGetValue(typeof(T), out screen) || screen == null)
+		if (!_screens.TryGetValue(type, out screen) || screen == null)
 		{
-			GameObject go = new GameObject(typeof(T).Name);
+			GameObject go = new GameObject(type.Name);
 			go.transform.parent = transform;
 			go.transform.position = Vector3.zero;
-			screen = go.AddComponent<T>();
-			_screens[typeof(T)] = screen;
+			screen = (MGUIScreenBase)go.AddComponent(type);
+			_screens[type] = screen;
 		}
 		screen.gameObject.SetActive(true);
 		screen.setCustomInputVal(customInputVal);
@@ -65,7 +71,19 @@ public class MGMenuSystem : MGCoreSystem
 			screen.didInit = true;
 			screen.init();
 		}
+		// The back trail: reopening a screen drops what came after it; screens marked invalid stay out.
+		int i = _trail.IndexOf(type);
+		if (i >= 0) _trail.RemoveRange(i, _trail.Count - i);
+		if (screen.validInScreenNavTrail) _trail.Add(type);
 		screen.openScreen();
+	}
+
+	// Back: the screen before the open one in the trail.
+	public void goBack()
+	{
+		int i = _trail.Count - 1;
+		if (i >= 0 && _currentScreen != null && _trail[i] == _currentScreen.GetType()) i--;
+		if (i >= 0) openScreen(_trail[i], "");
 	}
 
 	// UI world point (UI units, origin at the centre) for a pixel position.

@@ -42,7 +42,10 @@ public class MGUIScreenBase : MGCoreSystem
 
 	public virtual void refreshLayout() { }
 
-	protected virtual void handleBack(MGUIInteraction uii = null) { }
+	protected virtual void handleBack(MGUIInteraction uii = null)
+	{
+		MGMenuSystem.instance.goBack();
+	}
 
 	// The hardware back key (called by MGMenuSystem).
 	public void handleBackKey()

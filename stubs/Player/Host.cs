@@ -15,6 +15,7 @@ public static class Host
 	public static string Start(string dataDir, bool webDemo = false)
 	{
 		Engine.Reset();
+		PluginPump.Reset();
 		Directory.CreateDirectory(dataDir);
 		Application.persistentDataPath = dataDir;
 		CALVAVEX_CrossPromotion.Instance = null;
@@ -37,7 +38,11 @@ public static class Host
 				case "world": print(WorldText()); break;
 				case "tap": Tap(num(a, 1, 0), num(a, 2, 0)); break;
 				case "drag": Drag(num(a, 1, 0), num(a, 2, 0), num(a, 3, 0), num(a, 4, 0), num(a, 5, 10)); break;
-				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true), num(a, 2, 1)); break;
+				case "key":
+					KeyCode k;
+					if (a.Length > 1 && Enum.TryParse(a[1], true, out k)) Key(k, num(a, 2, 1));
+					else print("unknown key: " + (a.Length > 1 ? a[1] : string.Empty));
+					break;
 				case "type": Type(line.Trim().Length > 5 ? line.Trim().Substring(5) : string.Empty); break;
 				case "dialog": Dialog(a.Length > 1 && a[1] == "ok"); break;
 				case "focus": Focus(a.Length > 1 && a[1] == "on"); break;

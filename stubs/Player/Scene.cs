@@ -393,17 +393,16 @@ public static class Scene
 		for (int i = 0; i < 4; i++) {
 			obj(p.coinPlacements.gameObject, "coin", new Vector3((centre[i] + centre[i + 1]) * 0.5f, 0f, seg * (i + 0.5f)));
 		}
-		if (!tutorial) {
-			p.leftBarrierNodes = obj(root, "leftBarrierNodes", Vector3.zero).transform;
-			p.rightBarrierNodes = obj(root, "rightBarrierNodes", Vector3.zero).transform;
-			for (int i = 4; i >= 0; i--) {
-				obj(p.leftBarrierNodes.gameObject, "node", new Vector3(centre[i] - HalfWidth, 0f, seg * i));
-				obj(p.rightBarrierNodes.gameObject, "node", new Vector3(centre[i] + HalfWidth, 0f, seg * i));
-			}
-		} else {
-			// Off the road on the right: driving into it in the tutorial skips to level select.
-			box(root, "warpcoin", new Vector3(HalfWidth + 4f, 1f, 20f), new Vector3(2f, 2f, 0.5f), solid: true);
+		// The tutorial's barriers stand well off the road, so the car can leave the road before it crashes.
+		float edge = tutorial ? HalfWidth + 10f : HalfWidth;
+		p.leftBarrierNodes = obj(root, "leftBarrierNodes", Vector3.zero).transform;
+		p.rightBarrierNodes = obj(root, "rightBarrierNodes", Vector3.zero).transform;
+		for (int i = 4; i >= 0; i--) {
+			obj(p.leftBarrierNodes.gameObject, "node", new Vector3(centre[i] - edge, 0f, seg * i));
+			obj(p.rightBarrierNodes.gameObject, "node", new Vector3(centre[i] + edge, 0f, seg * i));
 		}
+		// Off the road on the right: driving into it in the tutorial skips to level select.
+		if (tutorial) box(root, "warpcoin", new Vector3(HalfWidth + 4f, 1f, 20f), new Vector3(2f, 2f, 0.5f), solid: true);
 		if (shape == "straight") props(root);
 		if (shape == "straight" && level == "city") {
 			// Splats harmlessly when driven through (a Rigidbody so it gets its own collision message).

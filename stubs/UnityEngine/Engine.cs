@@ -18,6 +18,7 @@ namespace UnityEngine
 
 		public static void Step()
 		{
+			WWW.WaitPending();
 			Time.Advance();
 			Input.BeginFrame();
 			var mbs = Behaviours();

@@ -21,7 +21,7 @@ namespace UnityEngine
 		{
 			ServerCertificateCustomValidationCallback = (m, cert, chain, err) =>
 				err == SslPolicyErrors.None || trustedCertificate != null && cert != null && cert.Thumbprint == trustedCertificate.Thumbprint
-		}) { Timeout = TimeSpan.FromSeconds(20) };
+		}) { Timeout = TimeSpan.FromSeconds(5) };
 		readonly Task task;
 		byte[] data = new byte[0];
 		string err;
@@ -34,6 +34,15 @@ namespace UnityEngine
 		{
 			this.url = url;
 			task = Task.Run(() => Fetch(postData, headers));
+			pending.Add(task);
+		}
+		// Frames run faster than a phone's: a request made in an earlier frame is answered (or timed out) before the next one.
+		static readonly List<Task> pending = new();
+		internal static void WaitPending()
+		{
+			if (pending.Count == 0) return;
+			Task.WaitAll(pending.ToArray(), 5000);
+			pending.RemoveAll(t => t.IsCompleted);
 		}
 		async Task Fetch(byte[] post, Dictionary<string, string> reqHeaders)
 		{
