@@ -26,9 +26,11 @@ public class GE_Analytics
 	}
 
 	private static void LogEvent(string eventCategory, string eventAction, string label) {
+		if (!_enabled) return;
 		_analytics.LogEvent(eventCategory, eventAction, label);
 	}
 	private static void LogEvent(string eventCategory, string eventAction, string label, int value) {
+		if (!_enabled) return;
 		_analytics.LogEvent(eventCategory, eventAction, label, value);
 	}
 	

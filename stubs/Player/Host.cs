@@ -20,6 +20,8 @@ public static class Host
 		Application.persistentDataPath = dataDir;
 		CALVAVEX_CrossPromotion.Instance = null;
 		CALVAVEX_CrossPromotion.IsBannerOpen = false;
+		// A new launch: analytics on until the web demo turns them off.
+		typeof(GE_Analytics).GetField("_enabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
 		return capture(() => {
 			main = Scene.Build(webDemo);
 			Engine.Step();
