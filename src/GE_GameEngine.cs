@@ -1399,6 +1399,7 @@ public class GE_GameEngine : MGCoreSystem
             // Countdown step from elapsed unscaled time: with _restoreDuation at 2, a timer of 0
             // gives 0 ("3"), 0.7 gives 1 ("2") and 1.4 gives 2 ("1"). Index 3 and above fall to
             // the default text.
+            _restoreFocusTimer += MGTime.deltaTimeUnscaled;
             int restoreFocusTimerIndex = (int)((_restoreFocusTimer != 0f ? _restoreFocusTimer/_restoreDuation : 0f)*3f);  // index 0 = 3rd, index 1 = 2nd, ... index 3 = Go
             if (_displayedRestoreIndex != restoreFocusTimerIndex && MGMenuSystem.instance.getCurrentScreen() == UI_Screen_Gameplay.instance) {
                 if (UI_Screen_Gameplay.instance.restoreFocusCountInTimer != null) {
@@ -1424,7 +1425,6 @@ public class GE_GameEngine : MGCoreSystem
                 UI_Screen_Gameplay.instance.restoreFocusCountInTimer.y = 1f*100f;
                 _displayedRestoreIndex = restoreFocusTimerIndex;
             }
-            _restoreFocusTimer += MGTime.deltaTimeUnscaled;
             if (_restoreFocusTimer > _restoreDuation) {
                 _restoringFromLostFocus = false;
                 _restoreFocusTimer = 0f;   

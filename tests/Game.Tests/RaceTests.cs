@@ -118,7 +118,7 @@ public class RaceTests
 		Assert.True(GE_GameEngine.instance == null);
 	}
 
-	// Focus regained during a race: the world all but stops for the 3-2-1 count-in, then runs again.
+	// Focus regained during a race: the world all but stops for the 3-2-1-DRIVE count-in, then runs again.
 	[Fact]
 	public void FocusRegainedCountsIn()
 	{
@@ -131,7 +131,13 @@ public class RaceTests
 		Host.Frames(60);
 		Assert.Contains("text \"2\"", Host.ScreenText());
 		Assert.InRange(e.activeCar.z - z, 0f, 1f);
-		Host.Frames(200);
+		bool drive = false;
+		for (int i = 0; i < 70 && !drive; i++) {
+			Host.Frames(1);
+			drive = Host.ScreenText().Contains("text \"DRIVE\"");
+		}
+		Assert.True(drive);
+		Host.Frames(140);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(e.activeCar.z > z + 50f);
 	}
