@@ -48,6 +48,7 @@ public class GE_Main : MonoBehaviour
 		AppLovinConfig.Instance.setSdkKey(appLovinSdkKey);
 		CALVAVEXWrappersCore.CreateComponentInstance<NetChecker>();
 		MGGameServices.init(GE_GameSettings.autoLoginGooglePlay);
+		GE_GameSettings.coinsPreAddition = GE_GameSettings.numCoins;	// the first game over counts up from here
 
 		MGSoundManager.instance.ChangeMusicVolume(MGLocalStorage.getInt("musicOn", 1) > 0 ? 0.6f : 0f);
 		MGSoundManager.instance.ChangeVolume(MGLocalStorage.getInt("sfxOn", 1) > 0 ? 1 : 0);

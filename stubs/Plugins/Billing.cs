@@ -30,7 +30,10 @@ public static class Billing
 
 	public static void Purchase(string productId, Action<bool> onResult) {
 		bool paid = _titles.ContainsKey(productId) && _paid.Contains(productId);
-		PluginPump.NextFrame(delegate { onResult(paid); });
+		PluginPump.NextFrame(delegate {
+			UnityEngine.Application.HostPrint("billing: " + GetTitle(productId) + " " + (paid ? "paid" : "unpaid"));
+			onResult(paid);
+		});
 	}
 
 	// Answers with the products the player owns.

@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+// Races for the crash, replay and ad tests: start, crash, tap the game over's buttons.
+public static class Race
+{
+	// A gymkhana race (online when asked: coins are placed only while the network is verified).
+	public static void Start(bool online, int frames)
+	{
+		if (online) Server.Start(Server.ReadServerURL());
+		else Server.Stop();
+		Play.Start();
+		GE_Main.instance.startLevel(LEVEL_TYPE.gymkhana);
+		Host.Frames(frames);
+	}
+
+	// Holds LeftArrow until the car hits a barrier (path: where it stood each frame), then waits
+	// out the dead timer (3 s).
+	public static void Crash(List<Vector3> path = null)
+	{
+		Input.SetKey(KeyCode.LeftArrow, true);
+		for (int i = 0; i < 600 && GE_GameEngine.instance.activeCar != null; i++) {
+			if (path != null) path.Add(GE_GameEngine.instance.activeCar.transform.position);
+			Host.Frames(1);
+		}
+		Input.SetKey(KeyCode.LeftArrow, false);
+		Assert.True(GE_GameEngine.instance.activeCar == null);
+		Host.Frames(190);
+	}
+
+	// The game over's replay: a respawn waits for a sideways drag (upper half) before it drives.
+	public static void Respawn()
+	{
+		Tap("gBtnplayBase");
+		Host.Drag(360, 900, 338, 900, 2);
+	}
+
+	// Taps the open screen's sprite or button of that name; returns what the phone printed.
+	public static string Tap(string sprite)
+	{
+		foreach (MGBaseObject o in MGMenuSystem.instance.getCurrentScreen().objects) {
+			if (o == null || o.spriteName != sprite || o.interaction == null || !o.gameObject.activeInHierarchy) continue;
+			Vector3 p = MGMenuSystem.instance.uiCam.WorldToScreenPoint(o.transform.position);
+			return Host.Run(string.Format(CultureInfo.InvariantCulture, "tap {0:0} {1:0}", p.x, p.y));
+		}
+		throw new System.Exception("no " + sprite + " on " + Play.Screen());
+	}
+}
+
+public class CrashTests
+{
+	[Fact]
+	public void BarrierCrashEndsOnGameoverWithDistanceAndCoinsBanked()
+	{
+		Race.Start(true, 1400);
+		Race.Crash();
+		int coins = GE_GameEngine.instance.getNumCoinsTotal(), raw = (int)GE_GameEngine.instance.getPlayerDist();
+		Assert.Equal("UI_Screen_DoubleCoins", Play.Screen());
+		Race.Tap("gIconClose");
+		string shown = Host.ScreenText();
+		Assert.Equal("UI_Screen_Gameover", Play.Screen());
+		Assert.Contains("text \"" + Mathf.Round(raw / 10f).ToString("n0") + "\"", shown);
+		Assert.Contains("text \"NEW RECORD\"", shown);
+		Assert.Contains("text \"0\"", shown);	// the count-up starts from the balance before the run
+		Assert.Equal(coins, GE_GameSettings.numCoins);
+		Assert.Equal(raw, GE_GameSettings.getDistanceRecord(LEVEL_TYPE.gymkhana));
+		Assert.Equal(raw, GE_GameSettings.totalDistance);
+		Assert.Equal(1, GE_GameSettings.totalDeaths);
+		Host.Frames(180 + coins);
+		Assert.Contains("text \"" + coins + "\"", Host.ScreenText());
+	}
+
+	// A shorter run keeps the record and shows no badge; replay respawns without the intro;
+	// remove ads answers unpaid and can be tapped again; home opens the main menu.
+	[Fact]
+	public void ShorterRunKeepsTheRecord()
+	{
+		Race.Start(false, 600);
+		Race.Crash();
+		float record = GE_GameSettings.getDistanceRecord(LEVEL_TYPE.gymkhana);
+		Race.Respawn();
+		Assert.Equal(ENGINE_MODE.gameplay, GE_GameEngine.instance.engineMode);
+		Assert.True(GE_GameEngine.instance.activeCar.transform.position.z < 10f);
+		Race.Crash();
+		Assert.Equal("UI_Screen_Gameover", Play.Screen());
+		Assert.True(GE_GameEngine.instance.getPlayerDist() < record);
+		Assert.Equal(record, GE_GameSettings.getDistanceRecord(LEVEL_TYPE.gymkhana));
+		Assert.DoesNotContain("NEW RECORD", Host.ScreenText());
+		Assert.Contains("billing: Remove Ads unpaid", Race.Tap("gRectangleBtn") + Host.Run("frames 2"));
+		Assert.Contains("billing: Remove Ads unpaid", Race.Tap("gRectangleBtn") + Host.Run("frames 2"));
+		Assert.True(GE_GameSettings.useAds);
+		Race.Tap("gIconGameOverHome");
+		Assert.Equal("UI_Screen_MainMenu", Play.Screen());
+	}
+
+	// The first run past the forest's distance announces it, continues to the game over, and
+	// opens the track; the next run is not announced again.
+	[Fact]
+	public void PassingTheForestDistanceUnlocksItOnce()
+	{
+		Race.Start(false, 10);
+		GE_GameSettings.addToTotalDistance(GE_GameSettings.distanceRequiredForForest * 10 - 50);
+		Host.Frames(300);
+		Race.Crash();
+		Assert.Equal("UI_Screen_Notification", Play.Screen());
+		Assert.Contains("text \"Forest Road\"", Host.ScreenText());
+		Race.Tap("gIconNext");
+		Assert.Equal("UI_Screen_Gameover", Play.Screen());
+		Race.Respawn();
+		Race.Crash();
+		Assert.Equal("UI_Screen_Gameover", Play.Screen());
+		Race.Tap("gIconGameOverHome");
+		MGMenuSystem.instance.openUIScreen<UI_Screen_LevelSelect>();
+		Host.Frames(60);
+		Assert.Contains("sprite gForestBanner 360,694 tap", Host.ScreenText());
+	}
+}
