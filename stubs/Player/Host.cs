@@ -92,6 +92,8 @@ public static class Host
 
 	public static void Type(string text)
 	{
+		TouchScreenKeyboard.HostType(text, false);
+		Engine.Step();
 		TouchScreenKeyboard.HostType(text);
 		Engine.Step();
 	}

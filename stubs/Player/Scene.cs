@@ -260,7 +260,7 @@ public static class Scene
 		a.defaultCar = classic.transform;
 
 		GE_PoliceCar police = car<GE_PoliceCar>(CoinCar, "Police", 1);
-		police.requiredCoinsToUnlock = 250;
+		police.requiredCoinsToUnlock = 500; // the garage price, GE_GameSettings.carCost
 		police.sirenFlareRed = box(police.inerPivot, "sirenFlareRed", new Vector3(-0.3f, 1.25f, 0f), Vector3.one * 0.3f);
 		police.sirenFlareBlue = box(police.inerPivot, "sirenFlareBlue", new Vector3(0.3f, 1.25f, 0f), Vector3.one * 0.3f);
 		police.sirenFlareRed.SetActive(false);

@@ -130,11 +130,12 @@ namespace UnityEngine
 			Application.HostPrint("keyboard: " + text);
 			return open;
 		}
-		// host: the open keyboard gets the text and closes as done
-		public static void HostType(string text)
+		// host: the open keyboard gets the text (shown while open, as typing does) and, when close, closes as done
+		public static void HostType(string text, bool close = true)
 		{
 			if (open == null) return;
-			open.text = text; open.done = true; open.active = false; open = null;
+			open.text = text;
+			if (close) { open.done = true; open.active = false; open = null; }
 		}
 		internal static void Reset() { open = null; }
 	}
