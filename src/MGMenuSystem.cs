@@ -174,8 +174,9 @@ public class MGMenuSystem : MGCoreSystem
 		foreach (MGBaseObject obj in _currentScreen.objects)
 		{
 			if (!takesTaps(obj) || !obj.interaction.hitTest(p)) continue;
+			// Nearest z; at equal z the later-made object, drawn over the earlier.
 			float z = obj.transform.position.z;
-			if (z < bestZ) { bestZ = z; best = obj.interaction; }
+			if (z <= bestZ) { bestZ = z; best = obj.interaction; }
 		}
 		_captured = best;
 		if (best != null) best.fire(MGUIInteraction.interactionPhase.down, pos);
