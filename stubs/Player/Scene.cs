@@ -362,7 +362,8 @@ public static class Scene
 
 	// Road from the rear exit (origin) to the forward exit (0,0,PieceLength); a shifted piece moves the
 	// road's centre sideways by Shift in its middle. The road is boxes on "road" just below the car's
-	// collider; barrier nodes (front to rear) along both edges; coins along the centre line.
+	// collider (not on the cap: the intro's start area, so the tutorial's seconds on the road start on its
+	// first piece, where the player steers); barrier nodes (front to rear) along both edges; coins along the centre line.
 	private static Transform piece(string level, string shape, string name)
 	{
 		bool cap = shape == "frontCap", tutorial = level == "tutorial";
@@ -380,12 +381,12 @@ public static class Scene
 		p.subsequentInvalidList = new List<Transform>();
 		p.rearExit = obj(root, "rearExit", new Vector3(0f, 0f, z0));
 		p.forwardExit = obj(root, "forwardExit", new Vector3(0f, 0f, z0 + seg * 4f));
+		if (cap) return root.transform;
 		GameObject road = obj(root, "road", Vector3.zero);
 		for (int i = 0; i < 4; i++) {
 			box(road, "road", new Vector3((centre[i] + centre[i + 1]) * 0.5f, -0.3f, z0 + seg * (i + 0.5f)),
 				new Vector3(HalfWidth * 2f + Mathf.Abs(centre[i + 1] - centre[i]), 0.5f, seg + 0.1f), "road", solid: true);
 		}
-		if (cap) return root.transform;
 
 		p.distanceNodes = obj(root, "distanceNodes", Vector3.zero).transform;
 		obj(p.distanceNodes.gameObject, "distanceNode", Vector3.zero).AddComponent<GE_DistanceAnchorNode>();
