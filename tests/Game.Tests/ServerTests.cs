@@ -1,0 +1,75 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class ServerTests
+{
+	public ServerTests() { Server.Start(Server.ReadServerURL()); }
+
+	public static string TapAt(string what)
+	{
+		Match m = Regex.Match(Host.ScreenText(), what + " (\\d+),(\\d+)");
+		Assert.True(m.Success, what + " not on screen");
+		return Host.Run("tap " + m.Groups[1].Value + " " + m.Groups[2].Value);
+	}
+
+	[Fact]
+	public void ServerUpVerifiesTheNetworkAndTheBannerOpensOnASecondLaunchAndClosesThroughTheCross()
+	{
+		string dir = Play.Start();
+		Host.Frames(40);
+		Assert.True(NetChecker.Instance.isNetVerified());
+		Assert.True(GE_Timer.instance.statusOk());
+		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
+
+		Play.Start(dir);
+		Host.Frames(40);
+		Assert.True(CALVAVEX_CrossPromotion.IsBannerOpen);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.DoesNotContain("open URL", TapAt("cross"));
+		Host.Frames(30);
+		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
+		Assert.Equal(1f, Time.timeScale);
+
+		Play.Start(dir);
+		Host.Frames(40);
+		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
+	}
+
+	[Fact]
+	public void ServerDownLeavesTheNetworkUnverifiedAndShowsNoBanner()
+	{
+		Server.Stop();
+		try {
+			string dir = Play.Start();
+			Play.Start(dir);
+			Host.Frames(40);
+			Assert.False(NetChecker.Instance.isNetVerified());
+			Assert.False(GE_Timer.instance.statusOk());
+			Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
+		} finally {
+			Server.Start(Server.ReadServerURL());
+		}
+	}
+
+	// A tap inside the banner, off the cross, opens the link and closes it; a race started under it aborts it.
+	[Fact]
+	public void TappingTheBannerOpensTheLinkAndARaceAbortsIt()
+	{
+		string dir = Play.Start();
+		Play.Start(dir);
+		Host.Frames(40);
+		Assert.Contains("open URL: https://", TapAt("banner"));
+		Host.Frames(30);
+		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
+
+		PlayerPrefs.DeleteKey("CrossPromoTime");
+		Play.Start(dir);
+		Host.Frames(40);
+		Assert.True(CALVAVEX_CrossPromotion.IsBannerOpen);
+		GE_Main.instance.startLevel(LEVEL_TYPE.gymkhana);
+		Host.Frames(30);
+		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
+		Assert.Equal(1f, Time.timeScale);
+	}
+}
