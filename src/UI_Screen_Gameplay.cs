@@ -78,6 +78,14 @@ public class UI_Screen_Gameplay : UI_Screen_Thumbdrift_Base
 		GE_GameEngine.instance.pauseGame();
 	}
 
+	// A respawned race (no intro) starts at the player's first touch.
+	public override bool handleDown(int tID, Vector3 tPosition)
+	{
+		if (GE_GameEngine.instance != null && !GE_GameEngine.instance.firstTouch)
+			GE_GameEngine.instance.skipFirstTouch();
+		return base.handleDown(tID, tPosition);
+	}
+
 	/// <summary>
 	/// The bonus every 5000 distance: the distance reached and the coins added, shown for 2 s.
 	/// </summary>

@@ -30,11 +30,11 @@ public static class Race
 		Host.Frames(190);
 	}
 
-	// The game over's replay: a respawn waits for a sideways drag (upper half) before it drives.
+	// The game over's replay: a respawn waits for the player's first touch (here in the steering half) before it drives.
 	public static void Respawn()
 	{
 		Tap("gBtnplayBase");
-		Host.Drag(360, 900, 338, 900, 2);
+		Host.Tap(360, 300);
 	}
 
 	// Taps the open screen's sprite or button of that name; returns what the phone printed.

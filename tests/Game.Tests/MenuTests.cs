@@ -74,6 +74,7 @@ public class MenuTests
 	[Fact]
 	public void DistanceOrSecretFlagOpensATrack()
 	{
+		Server.Stop();	// offline: no cross-promotion banner over the menus on the later launches
 		string dir = Play.Start();
 		GE_GameSettings.addToTotalDistance(GE_GameSettings.distanceRequiredForForest * 10 - 10);
 		Play.Start(dir);

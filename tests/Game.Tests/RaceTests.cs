@@ -154,22 +154,29 @@ public class RaceTests
 		Assert.Equal(0, Race(frames: 5).cameraMode);
 	}
 
+	// The nearest prop of that kind ahead of the car, driving on until a piece with one comes up.
+	static T Ahead<T>(GE_GameEngine e, float margin) where T : Component
+	{
+		for (int i = 0; i < 300; i++) {
+			T t = Object.FindObjectsOfType<T>().Where(g => g.transform.position.z > e.activeCar.z + margin).OrderBy(g => g.transform.position.z).FirstOrDefault();
+			if (t != null) return t;
+			Host.Frames(10);
+		}
+		return null;
+	}
+
 	// The boom gate lifts as the car comes within 50 along z; the ice-cream blob splats harmlessly.
 	[Fact]
 	public void CityGateLiftsAndBlobSplats()
 	{
 		Play.Start();
 		GE_GameEngine e = Race("gCityBanner", 2);
-		GE_BoomGate gate = null;
-		for (int i = 0; i < 300 && gate == null; i++) {
-			gate = Object.FindObjectsOfType<GE_BoomGate>().Where(g => g.transform.position.z > e.activeCar.z + 60f).OrderBy(g => g.transform.position.z).FirstOrDefault();
-			if (gate == null) Host.Frames(10);
-		}
+		GE_BoomGate gate = Ahead<GE_BoomGate>(e, 60f);
 		Assert.Equal(0f, Mathf.DeltaAngle(0f, gate.transform.eulerAngles.z), 1);
 		while (e.activeCar.z < gate.transform.position.z) Host.Frames(1);
 		Assert.True(Mathf.DeltaAngle(0f, gate.transform.eulerAngles.z) < -80f);
 
-		GE_IceCreamCarticle blob = Object.FindObjectsOfType<GE_IceCreamCarticle>().Where(b => b.transform.position.z > e.activeCar.z + 5f).OrderBy(b => b.transform.position.z).First();
+		GE_IceCreamCarticle blob = Ahead<GE_IceCreamCarticle>(e, 5f);
 		while (e.activeCar.z < blob.transform.position.z + 5f) Host.Frames(1);
 		Assert.True(blob.transform.GetChild(0).gameObject.activeSelf);
 		Assert.False(blob.GetComponent<MeshRenderer>().enabled);
