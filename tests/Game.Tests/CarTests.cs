@@ -109,7 +109,7 @@ public class CarTests
 		Assert.True(GE_GameSettings.isCarOwned("tractor"));
 	}
 
-	// The cow is put on the car's line (the car drives straight untouched); the garage opened from
+	// The cow is put just ahead on the car's line (the car drives straight untouched); the garage opened from
 	// game over goes back to level select once, then to the main menu again.
 	[Fact]
 	public void HittingTheCowUnlocksTheTank()
@@ -122,9 +122,11 @@ public class CarTests
 		Transform cow = null;
 		for (int i = 0; i < 6000 && cow == null; i++) {
 			Host.Frames(1);
-			cow = Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "achievement_cow" && t.position.z > car.transform.position.z + 30f);
+			// Collisions count once the intro is over.
+			if (GE_GameEngine.instance.engineMode == ENGINE_MODE.gameplay)
+				cow = Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "achievement_cow" && t.position.z > car.transform.position.z + 30f);
 		}
-		cow.position = new Vector3(car.transform.position.x, cow.position.y, cow.position.z);
+		cow.position = new Vector3(car.transform.position.x, cow.position.y, car.transform.position.z + 20f);
 		Assert.False(GE_GameSettings.hasHitCow);
 		for (int i = 0; i < 1200 && car != null; i++) Host.Frames(1);
 		Assert.True(GE_GameSettings.hasHitCow);
