@@ -40,6 +40,7 @@ public class GE_Analytics
 	}
 	
 	private static void LogItem(string itemID, string name, string sku, string category, double price, long quantity) {
+		if (!_enabled) return;
 		_analytics.LogItem(itemID, name, sku, category, price, quantity);
 	}
 	
@@ -49,6 +50,7 @@ public class GE_Analytics
 	}
 	
 	private static void LogSocial(string socialNetwork, string socialAction, string socialTarget) {
+		if (!_enabled) return;
 		_analytics.LogSocial(socialNetwork, socialAction, socialTarget);
 	}
 	
