@@ -10,7 +10,7 @@ public class AdTests
 		Race.Crash();
 		int coins = GE_GameEngine.instance.getNumCoinsTotal();
 		Assert.Equal("UI_Screen_DoubleCoins", Play.Screen());
-		Assert.Contains("ad: rewarded video", Race.Tap("gIconWatchAd") + Host.Run("frames 2"));
+		Assert.Contains("ad: rewarded video", Ui.Tap("gIconWatchAd") + Host.Run("frames 2"));
 		Assert.Equal("UI_Screen_Gameover", Play.Screen());
 		Assert.Equal(2 * coins, GE_GameSettings.numCoins);
 	}
@@ -30,13 +30,13 @@ public class AdTests
 			GE_GameSettings.currentNumAdlessRaces = 0;
 			Race.Start(false, 10);
 			Race.Crash();
-			Assert.DoesNotContain("ad: ", Race.Tap("gBtnplayBase"));
+			Assert.DoesNotContain("ad: ", Ui.Tap("gBtnplayBase"));
 			Assert.Equal("UI_Screen_Gameplay", Play.Screen());
 
 			GE_GameSettings.minimumMinutesToShowFirstAd = 0.05f;	// 3 s of play, passed by now
 			Host.Drag(360, 900, 338, 900, 2);
 			Race.Crash();
-			Assert.Contains("ad: interstitial", Race.Tap("gBtnplayBase"));
+			Assert.Contains("ad: interstitial", Ui.Tap("gBtnplayBase"));
 			Assert.Equal("UI_Screen_Gameover", Play.Screen());
 			Host.Frames(2);
 			Assert.Equal("UI_Screen_Gameplay", Play.Screen());
@@ -45,10 +45,10 @@ public class AdTests
 			Billing.SetPaidForTest("gopremium");
 			Host.Drag(360, 900, 338, 900, 2);
 			Race.Crash();
-			Race.Tap("gRectangleBtn");
+			Ui.Tap("gRectangleBtn");
 			Host.Frames(2);
 			Assert.False(GE_GameSettings.useAds);
-			Assert.DoesNotContain("ad: ", Race.Tap("gBtnplayBase"));
+			Assert.DoesNotContain("ad: ", Ui.Tap("gBtnplayBase"));
 			Assert.Equal("UI_Screen_Gameplay", Play.Screen());
 		} finally {
 			Billing.SetPaidForTest("gopremium", false);

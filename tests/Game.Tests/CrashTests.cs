@@ -1,53 +1,5 @@
-using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 using Xunit;
-
-// Races for the crash, replay and ad tests: start, crash, tap the game over's buttons.
-public static class Race
-{
-	// A gymkhana race (online when asked: coins are placed only while the network is verified).
-	public static void Start(bool online, int frames)
-	{
-		if (online) Server.Start(Server.ReadServerURL());
-		else Server.Stop();
-		Play.Start();
-		GE_Main.instance.startLevel(LEVEL_TYPE.gymkhana);
-		Host.Frames(frames);
-	}
-
-	// Holds LeftArrow until the car hits a barrier (path: where it stood each frame), then waits
-	// out the dead timer (3 s).
-	public static void Crash(List<Vector3> path = null)
-	{
-		Input.SetKey(KeyCode.LeftArrow, true);
-		for (int i = 0; i < 600 && GE_GameEngine.instance.activeCar != null; i++) {
-			if (path != null) path.Add(GE_GameEngine.instance.activeCar.transform.position);
-			Host.Frames(1);
-		}
-		Input.SetKey(KeyCode.LeftArrow, false);
-		Assert.True(GE_GameEngine.instance.activeCar == null);
-		Host.Frames(190);
-	}
-
-	// The game over's replay: a respawn waits for the player's first touch (here in the steering half) before it drives.
-	public static void Respawn()
-	{
-		Tap("gBtnplayBase");
-		Host.Tap(360, 300);
-	}
-
-	// Taps the open screen's sprite or button of that name; returns what the phone printed.
-	public static string Tap(string sprite)
-	{
-		foreach (MGBaseObject o in MGMenuSystem.instance.getCurrentScreen().objects) {
-			if (o == null || o.spriteName != sprite || o.interaction == null || !o.gameObject.activeInHierarchy) continue;
-			Vector3 p = MGMenuSystem.instance.uiCam.WorldToScreenPoint(o.transform.position);
-			return Host.Run(string.Format(CultureInfo.InvariantCulture, "tap {0:0} {1:0}", p.x, p.y));
-		}
-		throw new System.Exception("no " + sprite + " on " + Play.Screen());
-	}
-}
 
 public class CrashTests
 {
@@ -58,7 +10,7 @@ public class CrashTests
 		Race.Crash();
 		int coins = GE_GameEngine.instance.getNumCoinsTotal(), raw = (int)GE_GameEngine.instance.getPlayerDist();
 		Assert.Equal("UI_Screen_DoubleCoins", Play.Screen());
-		Race.Tap("gIconClose");
+		Ui.Tap("gIconClose");
 		string shown = Host.ScreenText();
 		Assert.Equal("UI_Screen_Gameover", Play.Screen());
 		Assert.Contains("text \"" + Mathf.Round(raw / 10f).ToString("n0") + "\"", shown);
@@ -88,10 +40,10 @@ public class CrashTests
 		Assert.True(GE_GameEngine.instance.getPlayerDist() < record);
 		Assert.Equal(record, GE_GameSettings.getDistanceRecord(LEVEL_TYPE.gymkhana));
 		Assert.DoesNotContain("NEW RECORD", Host.ScreenText());
-		Assert.Contains("billing: Remove Ads unpaid", Race.Tap("gRectangleBtn") + Host.Run("frames 2"));
-		Assert.Contains("billing: Remove Ads unpaid", Race.Tap("gRectangleBtn") + Host.Run("frames 2"));
+		Assert.Contains("billing: Remove Ads unpaid", Ui.Tap("gRectangleBtn") + Host.Run("frames 2"));
+		Assert.Contains("billing: Remove Ads unpaid", Ui.Tap("gRectangleBtn") + Host.Run("frames 2"));
 		Assert.True(GE_GameSettings.useAds);
-		Race.Tap("gIconGameOverHome");
+		Ui.Tap("gIconGameOverHome");
 		Assert.Equal("UI_Screen_MainMenu", Play.Screen());
 	}
 
@@ -106,12 +58,12 @@ public class CrashTests
 		Race.Crash();
 		Assert.Equal("UI_Screen_Notification", Play.Screen());
 		Assert.Contains("text \"Forest Road\"", Host.ScreenText());
-		Race.Tap("gIconNext");
+		Ui.Tap("gIconNext");
 		Assert.Equal("UI_Screen_Gameover", Play.Screen());
 		Race.Respawn();
 		Race.Crash();
 		Assert.Equal("UI_Screen_Gameover", Play.Screen());
-		Race.Tap("gIconGameOverHome");
+		Ui.Tap("gIconGameOverHome");
 		MGMenuSystem.instance.openUIScreen<UI_Screen_LevelSelect>();
 		Host.Frames(60);
 		Assert.Contains("sprite gForestBanner 360,694 tap", Host.ScreenText());

@@ -1,29 +1,8 @@
-using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // Issues 3 and 4: the main menu's buttons, level select's banners and the race they start.
 public class MenuTests
 {
-	// Taps the sprite of that name on the open screen, as a player would; false when it isn't there to tap.
-	public static bool Tap(string sprite)
-	{
-		string line = Host.ScreenText().Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("sprite " + sprite + " ") && l.EndsWith(" tap"));
-		if (line == null) return false;
-		string[] xy = line.Split(' ')[2].Split(',');
-		Host.Tap(float.Parse(xy[0]), float.Parse(xy[1]));
-		return true;
-	}
-
-	// From the main menu to level select, the banners slid in.
-	public static void LevelSelect(params string[] unlocked)
-	{
-		foreach (string id in unlocked) MGLocalStorage.setInt("specialUnlock_" + id, 1);
-		Assert.True(Tap("gIconPlay"));
-		Host.Frames(60);
-		Assert.Equal("UI_Screen_LevelSelect", Play.Screen());
-	}
-
 	[Fact]
 	public void EachMainMenuButtonOpensItsScreenAndBackReturns()
 	{
@@ -32,11 +11,9 @@ public class MenuTests
 			{"gIconAbout", "UI_Screen_About"}, {"gIconGameServices", "UI_Screen_GameSocial"}};
 		for (int i = 0; i < buttons.GetLength(0); i++) {
 			Assert.Equal("UI_Screen_MainMenu", Play.Screen());
-			Assert.True(Tap(buttons[i, 0]));
-			Host.Frames(30);
+			Ui.TapWait(buttons[i, 0]);
 			Assert.Equal(buttons[i, 1], Play.Screen());
-			Assert.True(Tap("gIconBack"));
-			Host.Frames(30);
+			Ui.TapWait("gIconBack");
 		}
 		Assert.Equal("UI_Screen_MainMenu", Play.Screen());
 	}
@@ -45,7 +22,7 @@ public class MenuTests
 	public void GymkhanaBannerStartsARaceLockedBannerNothing()
 	{
 		Play.Start();
-		LevelSelect();
+		Race.LevelSelect();
 		// The first launch recorded the intro car as the first car, selected and owned: level select shows it.
 		Assert.Equal("classic", MGLocalStorage.getString("firstCar", ""));
 		Assert.True(GE_GameSettings.isCarOwned(GE_GameSettings.selectedCar));
@@ -54,8 +31,8 @@ public class MenuTests
 		Assert.Contains("text \"0 / 1,000\"", screen);
 		Assert.Contains("text \"0 / 6,000\"", screen);
 
-		Assert.False(Tap("gForestBanner"));
-		Assert.True(Tap("gGKBanner"));
+		Assert.False(Ui.Tappable("gForestBanner"));
+		Ui.Tap("gGKBanner");
 		Assert.True(GE_GameEngine.instance == null);
 		Assert.Equal("UI_Screen_LevelLoad", Play.Screen());
 		Host.Frames(2);
@@ -78,17 +55,17 @@ public class MenuTests
 		string dir = Play.Start();
 		GE_GameSettings.addToTotalDistance(GE_GameSettings.distanceRequiredForForest * 10 - 10);
 		Play.Start(dir);
-		LevelSelect();
+		Race.LevelSelect();
 		Assert.DoesNotMatch(@"sprite gForestBanner \S+ tap", Host.ScreenText());
 
 		GE_GameSettings.addToTotalDistance(10);
 		Play.Start(dir);
-		LevelSelect("ice");
+		Race.LevelSelect("ice");
 		string screen = Host.ScreenText();
 		Assert.Matches(@"sprite gForestBanner \S+ tap", screen);
 		Assert.Contains("text \"1,000 / 3,000\"", screen);
 		Assert.DoesNotContain("/ 6,000", screen);
-		Assert.True(Tap("gIceBanner"));
+		Ui.Tap("gIceBanner");
 		Host.Frames(2);
 		Assert.Equal(LEVEL_TYPE.ice, GE_GameEngine.instance.levelType);
 	}

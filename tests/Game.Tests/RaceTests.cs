@@ -6,15 +6,11 @@ using Xunit;
 // Issues 5 and 15: a race on each track, its steering, coins, pause and focus rules, the track-side props, the web demo.
 public class RaceTests
 {
-	// A race started from level select (desert: key D there), run into gameplay (at most that many frames).
-	static GE_GameEngine Race(string banner = "gGKBanner", int frames = 600)
+	// A race started from level select with every track open (desert: key D there), run into gameplay
+	// (at most that many frames).
+	static GE_GameEngine race(string banner = "gGKBanner", int frames = 600)
 	{
-		MenuTests.LevelSelect("forest", "city", "ice");
-		if (banner == null) Host.Key(KeyCode.D);
-		else Assert.True(MenuTests.Tap(banner));
-		Host.Frames(2);
-		for (int i = 0; i < frames && GE_GameEngine.instance.engineMode != ENGINE_MODE.gameplay; i++) Host.Frames(1);
-		return GE_GameEngine.instance;
+		return Race.FromMenu(banner, frames, "forest", "city", "ice");
 	}
 
 	[Theory]
@@ -26,7 +22,7 @@ public class RaceTests
 	public void ARaceRunsOnEachTrack(string banner, LEVEL_TYPE type, string pieces)
 	{
 		Play.Start();
-		GE_GameEngine e = Race(banner);
+		GE_GameEngine e = race(banner);
 		Assert.Equal(type, e.levelType);
 		Assert.Equal(ENGINE_MODE.gameplay, e.engineMode);
 		Assert.Equal(e.currentLevel.musicID, MGSoundManager.instance.currentMusic);
@@ -53,7 +49,7 @@ public class RaceTests
 		for (int flip = 0; flip < 2; flip++) {
 			Play.Start();
 			MGLocalStorage.setInt("invertSteer", 1 - flip);
-			GE_GameEngine e = Race();
+			GE_GameEngine e = race();
 			Host.Tap(360, 1000);
 			Host.Frames(5);
 			Assert.Equal(0f, e.activeCar.transform.eulerAngles.y);
@@ -64,7 +60,7 @@ public class RaceTests
 		Assert.True(headings[0] > 1f && headings[1] < -1f, headings[0] + " " + headings[1]);
 
 		Play.Start();
-		GE_GameEngine e2 = Race();
+		GE_GameEngine e2 = race();
 		Host.Key(KeyCode.LeftArrow, 5);
 		Assert.InRange(Mathf.DeltaAngle(0f, e2.activeCar.transform.eulerAngles.y), -90f, -5f);
 		Host.Key(KeyCode.LeftArrow, 30);
@@ -78,13 +74,13 @@ public class RaceTests
 	{
 		Server.Stop();
 		Play.Start();
-		Race();
+		race();
 		Host.Frames(300);
 		Assert.Empty(Object.FindObjectsOfType<GE_Coin>());
 
 		Assert.True(Server.Start(Server.ReadServerURL()));
 		Play.Start();
-		GE_GameEngine e = Race();
+		GE_GameEngine e = race();
 		Assert.True(NetChecker.Instance.isNetVerified());
 		bool combo = false;
 		for (int i = 0; i < 600 && !combo; i++) {
@@ -99,20 +95,20 @@ public class RaceTests
 	public void BackPausesThePauseGraphicResumesHomeLeaves()
 	{
 		Play.Start();
-		GE_GameEngine e = Race();
-		Assert.True(MenuTests.Tap("gIconBack"));
+		GE_GameEngine e = race();
+		Ui.Tap("gIconBack");
 		Vector3 at = e.activeCar.transform.position;
 		Host.Frames(60);
 		Assert.Equal(ENGINE_MODE.paused, e.engineMode);
 		Assert.Equal(at, e.activeCar.transform.position);
 
-		Assert.True(MenuTests.Tap("gPauseGraphic"));
+		Ui.Tap("gPauseGraphic");
 		Host.Frames(10);
 		Assert.Equal(ENGINE_MODE.gameplay, e.engineMode);
 		Assert.True(e.activeCar.z > at.z + 5f);
 
-		Assert.True(MenuTests.Tap("gIconBack"));
-		Assert.True(MenuTests.Tap("gIconGameOverHome"));
+		Ui.Tap("gIconBack");
+		Ui.Tap("gIconGameOverHome");
 		Host.Frames(2);
 		Assert.Equal("UI_Screen_LevelSelect", Play.Screen());
 		Assert.True(GE_GameEngine.instance == null);
@@ -123,7 +119,7 @@ public class RaceTests
 	public void FocusRegainedCountsIn()
 	{
 		Play.Start();
-		GE_GameEngine e = Race();
+		GE_GameEngine e = race();
 		Host.Focus(false);
 		Host.Focus(true);
 		Assert.Contains("text \"3\"", Host.ScreenText());
@@ -148,10 +144,10 @@ public class RaceTests
 	{
 		Play.Start();
 		MGLocalStorage.setInt("cameraMode", 4);
-		Assert.Equal(4, Race(frames: 5).cameraMode);
+		Assert.Equal(4, race(frames: 5).cameraMode);
 		Play.Start();
 		MGLocalStorage.setInt("cameraMode", 7);
-		Assert.Equal(0, Race(frames: 5).cameraMode);
+		Assert.Equal(0, race(frames: 5).cameraMode);
 	}
 
 	// The nearest prop of that kind ahead of the car, driving on until a piece with one comes up.
@@ -170,7 +166,7 @@ public class RaceTests
 	public void CityGateLiftsAndBlobSplats()
 	{
 		Play.Start();
-		GE_GameEngine e = Race("gCityBanner", 2);
+		GE_GameEngine e = race("gCityBanner", 2);
 		GE_BoomGate gate = Ahead<GE_BoomGate>(e, 60f);
 		Assert.Equal(0f, Mathf.DeltaAngle(0f, gate.transform.eulerAngles.z), 1);
 		while (e.activeCar.z < gate.transform.position.z) Host.Frames(1);

@@ -35,7 +35,7 @@ public class ReplayTests
 		Assert.Equal(path[path.Count - 180], scrub(0f));
 		Input.SetMouse(Vector3.zero, false);
 		Host.Frames(1);
-		Race.Tap("gIconClose");
+		Ui.Tap("gIconClose");
 		Assert.Equal("UI_Screen_Gameover", Play.Screen());
 		Assert.Equal(0, GE_GameSettings.numCoins);
 	}
@@ -48,9 +48,9 @@ public class ReplayTests
 		Race.Start(false, 300);
 		Race.Crash();
 		int distance = GE_GameEngine.instance.getDisplayPlayerDist();
-		Race.Tap("gIconGameOverShare_android");
+		Ui.Tap("gIconGameOverShare_android");
 		Assert.Equal("UI_Screen_Replay", Play.Screen());
-		string printed = Race.Tap("gIconShare");
+		string printed = Ui.Tap("gIconShare");
 		Assert.Contains("share: ", printed);
 		Assert.Contains(distance + "m", printed);
 		Assert.Equal("UI_Screen_Gameover", Play.Screen());
@@ -58,10 +58,10 @@ public class ReplayTests
 		Assert.Equal(1, MGLocalStorage.getInt("hasUsedReplay", 0));
 		Assert.DoesNotContain("Share +", Host.ScreenText());
 
-		Race.Tap("gIconGameOverShare_android");
-		Race.Tap("gIconShare");
-		Race.Tap("gIconGameOverShare_android");
-		Race.Tap("gIconClose");
+		Ui.Tap("gIconGameOverShare_android");
+		Ui.Tap("gIconShare");
+		Ui.Tap("gIconGameOverShare_android");
+		Ui.Tap("gIconClose");
 		Assert.Equal("UI_Screen_Gameover", Play.Screen());
 		Assert.Equal(100, GE_GameSettings.numCoins);
 	}

@@ -1,17 +1,9 @@
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class ServerTests
 {
 	public ServerTests() { Server.Start(Server.ReadServerURL()); }
-
-	public static string TapAt(string what)
-	{
-		Match m = Regex.Match(Host.ScreenText(), what + " (\\d+),(\\d+)");
-		Assert.True(m.Success, what + " not on screen");
-		return Host.Run("tap " + m.Groups[1].Value + " " + m.Groups[2].Value);
-	}
 
 	[Fact]
 	public void ServerUpVerifiesTheNetworkAndTheBannerOpensOnASecondLaunchAndClosesThroughTheCross()
@@ -26,7 +18,7 @@ public class ServerTests
 		Host.Frames(40);
 		Assert.True(CALVAVEX_CrossPromotion.IsBannerOpen);
 		Assert.Equal(0f, Time.timeScale);
-		Assert.DoesNotContain("open URL", TapAt("cross"));
+		Assert.DoesNotContain("open URL", Ui.Tap("cross"));
 		Host.Frames(30);
 		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
 		Assert.Equal(1f, Time.timeScale);
@@ -59,7 +51,7 @@ public class ServerTests
 		string dir = Play.Start();
 		Play.Start(dir);
 		Host.Frames(40);
-		Assert.Contains("open URL: https://", TapAt("banner"));
+		Assert.Contains("open URL: https://", Ui.Tap("banner"));
 		Host.Frames(30);
 		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
 

@@ -9,23 +9,21 @@ public class ServicesTests
 	public void ARunReachesTheLeaderboardAndSigningOutHidesTheServiceButtons()
 	{
 		string dir = Play.Start();
-		ProgressTests.StartRace();
-		ProgressTests.Crash();
-		ServerTests.TapAt("gIconGameOverHome");
-		Host.Frames(30);
-		ServerTests.TapAt("gIconPlay");
-		Host.Frames(30);
+		Assert.Equal(ENGINE_MODE.gameplay, Race.FromMenu(frames: 900).engineMode);
+		Host.Frames(60);
+		Race.Crash();
+		Race.ToGameover();
+		Ui.TapWait("gIconGameOverHome");
+		Ui.TapWait("gIconPlay");
 		long best = MGGameServices.GetAllTimeBest((DLeaderboard)Data.leaderboard.best_gym);
 		string s = Host.ScreenText();
 		Assert.True(best > 0);
 		Assert.True(Regex.Matches(s, "text \"" + best.ToString("n0") + "\"").Count >= 2, s);
 		Assert.Contains("text \"Player\"", s);
 
-		ServerTests.TapAt("gIconBack");
-		Host.Frames(30);
-		ServerTests.TapAt("gIconGameServices");
-		Host.Frames(30);
-		ServerTests.TapAt("gBtnGameSocial");
+		Ui.TapWait("gIconBack");
+		Ui.TapWait("gIconGameServices");
+		Ui.Tap("gBtnGameSocial");
 		Host.Frames(60);
 		s = Host.ScreenText();
 		Assert.DoesNotContain("Achievements", s);
@@ -37,22 +35,20 @@ public class ServicesTests
 		PlayerPrefs.Save();
 		Play.Start(dir);
 		Assert.False(MGGameServices.isReady);
-		ServerTests.TapAt("gIconGameServices");
-		Host.Frames(30);
-		ServerTests.TapAt("gBtnGameSocial");
+		Ui.TapWait("gIconGameServices");
+		Ui.Tap("gBtnGameSocial");
 		Host.Frames(60);
 		Assert.Contains("text \"Logout\"", Host.ScreenText());
-		Assert.Contains("game services: achievements", ServerTests.TapAt("text \"Achievements\""));
+		Assert.Contains("game services: achievements", Ui.Tap("Achievements"));
 	}
 
 	[Fact]
 	public void AboutOpensEachLinkAndSetsTheCreditsAchievement()
 	{
 		Play.Start();
-		ServerTests.TapAt("gIconAbout");
-		Host.Frames(30);
+		Ui.TapWait("gIconAbout");
 		foreach (string logo in new[] {"gLogoYT", "gLogoFB", "gLogoTwitter", "gLogoCALVAVEXSite"})
-			Assert.Contains("open URL: http", ServerTests.TapAt(logo));
+			Assert.Contains("open URL: http", Ui.Tap(logo));
 		IAchievement[] got = null;
 		Social.LoadAchievements(a => got = a);
 		Assert.Contains(got, a => a.id == (string)Data.achievement.view_credits && a.completed);

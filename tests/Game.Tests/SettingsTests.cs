@@ -10,16 +10,15 @@ public class SettingsTests
 	{
 		Server.Stop();
 		dir = Play.Start(dir);
-		Ui.Tap("gIconSettings");
+		Ui.TapWait("gIconSettings");
 		Assert.Equal("UI_Screen_Settings", Play.Screen());
 		return dir;
 	}
 
 	static void race()
 	{
-		Ui.Tap("gIconBack");
-		Ui.Tap("gIconPlay");
-		Ui.Tap("gGKBanner");
+		Ui.TapWait("gIconBack");
+		Race.FromMenu();
 		Assert.NotNull(GE_GameEngine.instance.activeCar);
 	}
 
@@ -28,7 +27,7 @@ public class SettingsTests
 	{
 		string dir = openSettings();
 		Assert.Equal("td_menuloop", MGSoundManager.instance.currentMusic);
-		Ui.Tap("gToggleBtn", 0);
+		Ui.TapWait("gToggleBtn", 0);
 		Assert.Equal("Off", Ui.After("Music"));
 		Assert.Null(MGSoundManager.instance.currentMusic);
 
@@ -42,7 +41,7 @@ public class SettingsTests
 	public void FlipControlsIsKeptAndFlipsTheSteering()
 	{
 		string dir = openSettings();
-		Ui.Tap("gToggleBtn", 2);
+		Ui.TapWait("gToggleBtn", 2);
 		Assert.Equal("On", Ui.After("Flip Controls"));
 		openSettings(dir);
 		Assert.Equal("On", Ui.After("Flip Controls"));
@@ -56,7 +55,7 @@ public class SettingsTests
 		string dir = openSettings();
 		Assert.Equal("High", Ui.After("Graphics Quality"));
 		foreach (string q in new[] {"Med", "Low", "High", "Med", "Low"}) {
-			Ui.Tap("gToggleBtn", 3);
+			Ui.TapWait("gToggleBtn", 3);
 			Assert.Equal(q, Ui.After("Graphics Quality"));
 		}
 		openSettings(dir);
@@ -87,9 +86,9 @@ public class SettingsTests
 	public void TheChosenLanguageIsKeptAndSettingsTextsFollowIt()
 	{
 		string dir = openSettings();
-		Ui.Tap("gToggleBtn", 4);
+		Ui.TapWait("gToggleBtn", 4);
 		Assert.Equal("UI_Screen_Languages", Play.Screen());
-		Ui.Tap("Deutsch");
+		Ui.TapWait("Deutsch");
 		Assert.Equal("UI_Screen_Settings", Play.Screen());
 		Assert.Equal("Deutsch", Ui.After("Language"));
 		Assert.Equal(DTranslation.eLanguage.de, GE_GameSettings.chosenLanguage);
@@ -103,13 +102,13 @@ public class SettingsTests
 	public void SupportMailsAndTheResetCodeBringsBackTheDefaults()
 	{
 		openSettings();
-		Assert.Contains("open URL: mailto:", Ui.Tap("Support"));
-		Ui.Tap("gToggleBtn", 0);
-		Ui.Tap("gToggleBtn", 2);
+		Assert.Contains("open URL: mailto:", Ui.TapWait("Support"));
+		Ui.TapWait("gToggleBtn", 0);
+		Ui.TapWait("gToggleBtn", 2);
 		Assert.Equal("Off", Ui.After("Music"));
 		Assert.Equal("On", Ui.After("Flip Controls"));
 
-		Ui.Tap("Enter Code");
+		Ui.TapWait("Enter Code");
 		Host.Run("type resetdata");
 		Assert.Equal("On", Ui.After("Music"));
 		Assert.Equal("Off", Ui.After("Flip Controls"));
@@ -124,13 +123,13 @@ public class SettingsTests
 		try {
 			Play.Start();
 			Host.Frames(60);
-			Ui.Tap("gIconSettings");
-			Assert.Contains("dialog: Purchase Failed", Ui.Tap("Remove Ads"));
+			Ui.TapWait("gIconSettings");
+			Assert.Contains("dialog: Purchase Failed", Ui.TapWait("Remove Ads"));
 			Host.Run("dialog ok");
 
 			Server.Stop();
 			Host.Frames(1900);
-			Assert.Contains("dialog: " + GE_CopyDeck.StartPurchaseFailTitle, Ui.Tap("Remove Ads"));
+			Assert.Contains("dialog: " + GE_CopyDeck.StartPurchaseFailTitle, Ui.TapWait("Remove Ads"));
 			Host.Run("dialog ok");
 		} finally {
 			Server.Stop();

@@ -3,24 +3,17 @@ using Xunit;
 
 public class TutorialTests
 {
-	// Frames until the condition holds, at most max; false if it never did.
-	public static bool RunUntil(System.Func<bool> done, int max)
-	{
-		for (int i = 0; i < max && !done(); i++) Host.Frames(1);
-		return done();
-	}
-
 	[Fact]
 	public void StayingOnTheRoadPassesTheTutorialAndSavesIt()
 	{
 		string dir = Play.Start(fresh: true);
 		GE_GameEngine e = GE_GameEngine.instance;
 		Assert.Equal(12, e.tutorialSecondsRemaining);
-		Assert.True(RunUntil(() => e.engineMode == ENGINE_MODE.gameplay, 900));
+		Assert.True(Play.RunUntil(() => e.engineMode == ENGINE_MODE.gameplay, 900));
 		int left = e.tutorialSecondsRemaining;
 		Assert.InRange(left, 1, 11);
 		Assert.Contains("text \"" + left + "\"", Host.ScreenText());
-		Assert.True(RunUntil(() => Play.Screen() == "UI_Screen_LevelSelect", 1000));
+		Assert.True(Play.RunUntil(() => Play.Screen() == "UI_Screen_LevelSelect", 1000));
 		Assert.True(GE_GameSettings.hasPlayedTutorial);
 
 		Play.Start(dir, fresh: true);
@@ -33,14 +26,14 @@ public class TutorialTests
 	{
 		Play.Start(fresh: true);
 		GE_GameEngine e = GE_GameEngine.instance;
-		Assert.True(RunUntil(() => e.tutorialSecondsRemaining <= 5, 1300));
+		Assert.True(Play.RunUntil(() => e.tutorialSecondsRemaining <= 5, 1300));
 		Input.SetKey(KeyCode.RightArrow, true);
-		Assert.True(RunUntil(() => !e.isOnTrack, 120));
+		Assert.True(Play.RunUntil(() => !e.isOnTrack, 120));
 		Input.SetKey(KeyCode.RightArrow, false);
 		Host.Frames(1);
 		Assert.Equal(6, e.tutorialSecondsRemaining);
 
-		Assert.True(RunUntil(() => (object)GE_GameEngine.instance != e && GE_GameEngine.instance != null, 600));
+		Assert.True(Play.RunUntil(() => (object)GE_GameEngine.instance != e && GE_GameEngine.instance != null, 600));
 		Assert.Equal(LEVEL_TYPE.tutorial, GE_GameEngine.instance.levelType);
 		Assert.Equal(ENGINE_MODE.intro, GE_GameEngine.instance.engineMode);
 		Assert.False(GE_GameSettings.hasPlayedTutorial);
