@@ -153,7 +153,6 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal Stack<IEnumerator> stack = new();
 		internal bool done;
-		internal string method;
 		internal int lastFrame = -1;
 		internal float waitUntil;
 		internal Coroutine waitFor;
@@ -178,30 +177,12 @@ namespace UnityEngine
 		}
 	}
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
 		public object Current => null;
 		public bool MoveNext() => keepWaiting;
 		public virtual void Reset() { }
-	}
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float until;
-		public WaitForSecondsRealtime(float t) { until = Time.realtimeSinceStartup + t; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < until;
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; }
-		public override bool keepWaiting => !p();
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; }
-		public override bool keepWaiting => p();
 	}
 
 	public static class Time
@@ -211,13 +192,8 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float deltaTime { get; private set; } = step;
 		public static float unscaledDeltaTime => step;
-		public static float smoothDeltaTime => deltaTime;
 		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 1f / 3f;
-		public static int captureFramerate;
 		public static float time => (float)t;
-		public static float timeSinceLevelLoad => (float)t;
-		public static float fixedTime => (float)t;
 		public static float unscaledTime => (float)ut;
 		public static float realtimeSinceStartup => (float)ut;
 		public static int frameCount { get; private set; }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		[NonSerialized] string _name = "";
 		public virtual string name { get => _name; set => _name = value; }
 		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() => id;
 		internal static int NewId() => ++nextId;
 		static bool IsNull(Object o) => (object)o == null || o.destroyed;
 		public static bool operator ==(Object a, Object b)
@@ -31,24 +30,12 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Destroy(obj, 0);
 		public static void Destroy(Object obj, float t) { if ((object)obj != null) Engine.destroyQueue.Add((obj, Time.time + t)); }
-		public static void DestroyImmediate(Object obj) { if ((object)obj != null) Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
 		public static void DontDestroyOnLoad(Object obj) { }
 
-		public static Object Instantiate(Object original) => Clone(original, null, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, position, rotation, parent);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, null, null, parent);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, null, null, parent, instantiateInWorldSpace);
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, position, rotation, parent);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, null, null, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object => (T)Clone(original, null, null, parent, worldSpace);
+		public static Object Instantiate(Object original) => Clone(original);
+		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
 
-		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-		public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
 		public static Object[] FindObjectsOfType(Type t)
 		{
 			var r = new List<Object>();
@@ -68,7 +55,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		static Object Clone(Object original, Vector3? pos, Quaternion? rot, Transform parent, bool worldSpace = false)
+		static Object Clone(Object original)
 		{
 			if (original is GameObject || original is Component)
 			{
@@ -78,12 +65,7 @@ namespace UnityEngine
 				foreach (var kv in map.ToList()) if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map);
 				root.name = srcGo.name + "(Clone)";
 				var t = root.transform; var st = srcGo.transform;
-				if (parent != null && !pos.HasValue && !worldSpace) { t.SetParent(parent, false); }
-				else
-				{
-					t.SetParent(parent, false);
-					t.position = pos ?? st.position; t.rotation = rot ?? st.rotation;
-				}
+				t.position = st.position; t.rotation = st.rotation;
 				foreach (var o in map.Values) if (o is GameObject g && !g.asset) Engine.objects.Add(g);
 				foreach (var o in map.Values.ToList()) if (o is Component c) Engine.Awaken(c);
 				return (Object)map[original];
@@ -93,7 +75,7 @@ namespace UnityEngine
 
 		static GameObject CopyGo(GameObject src, Dictionary<object, object> map)
 		{
-			var g = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, hideFlags = src.hideFlags };
+			var g = new GameObject(src.name, false) { layer = src.layer, hideFlags = src.hideFlags };
 			g.active = src.active;
 			map[src] = g;
 			foreach (var c in src.comps)
@@ -175,10 +157,7 @@ namespace UnityEngine
 		[NonSerialized] internal List<Component> comps = new();
 		[NonSerialized] internal Transform tr;
 		[NonSerialized] internal bool active = true, asset;
-		public string tag = "Untagged";
 		public int layer;
-		public bool isStatic;
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components) : this(name, false)
 		{
 			var t = new Transform { go = this }; comps.Add(t); tr = t;
@@ -204,7 +183,6 @@ namespace UnityEngine
 			foreach (var ch in g.tr.children.ToList())
 				if (all || ch.gameObject.active) foreach (var c in Subtree(ch.gameObject, all)) yield return c;
 		}
-		public bool CompareTag(string t) => tag == t;
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
 		{
@@ -228,11 +206,8 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() { foreach (var c in comps) if (c is T t) return t; return default; }
 		public Component GetComponent(Type t) { foreach (var c in comps) if (t.IsInstanceOfType(c)) return c; return null; }
-		public Component GetComponent(string type) { foreach (var c in comps) if (c.GetType().Name == type) return c; return null; }
-		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			var l = new List<T>(); Collect(this, includeInactive, l); return l.ToArray();
@@ -243,31 +218,6 @@ namespace UnityEngine
 			foreach (var c in g.comps) if (c is T t) l.Add(t);
 			foreach (var ch in g.tr.children) Collect(ch.gameObject, inactive, l);
 		}
-		public T GetComponentInParent<T>() { for (var t = tr; t != null; t = t.parent) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; } return default; }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { var l = new List<T>(); for (var t = tr; t != null; t = t.parent) l.AddRange(t.gameObject.GetComponents<T>()); return l.ToArray(); }
-		public void SendMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var c in comps.ToList()) if (c is MonoBehaviour mb) Engine.Send(mb, method, value);
-		}
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var c in Subtree(this, false).ToList()) if (c is MonoBehaviour mb && mb.gameObject.activeInHierarchy) Engine.Send(mb, method, value);
-		}
-		public static GameObject Find(string name)
-		{
-			var parts = name.TrimStart('/').Split('/', 2);
-			foreach (var g in Engine.objects)
-				if (!g.destroyed && g.activeInHierarchy && g.name == parts[0] && (parts.Length == 1 || g.tr.parent == null))
-				{
-					if (parts.Length == 1) return g;
-					var t = g.tr.Find(parts[1]);
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -276,20 +226,10 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
 		public override string name { get => go.name; set => go.name = value; }
-		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string t) => go.tag == t;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type t) => go.GetComponent(t);
-		public Component GetComponent(string t) => go.GetComponent(t);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessage(method, value, o);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(method, value, o);
 	}
 
 	public class Behaviour : Component
@@ -305,14 +245,11 @@ namespace UnityEngine
 				if (this is MonoBehaviour mb && mb.awoken && !destroyed && go.activeInHierarchy) Engine.Send(mb, value ? "OnEnable" : "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled => _enabled && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool awoken, started;
-		public bool useGUILayout = true;
-		public static void print(object message) => Debug.Log(message);
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			var c = new Coroutine { owner = this };
@@ -321,26 +258,7 @@ namespace UnityEngine
 			if (!c.done) Engine.coroutines.Add(c);
 			return c;
 		}
-		public Coroutine StartCoroutine(string method) => StartCoroutine(method, null);
-		public Coroutine StartCoroutine(string method, object value)
-		{
-			var m = Engine.FindMethod(GetType(), method, value == null ? 0 : 1);
-			return m?.Invoke(this, value == null ? null : new[] { value }) is IEnumerator e ? StartCoroutine(e) : null;
-		}
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.coroutines) if (c.owner == (object)this && c.stack.Contains(routine)) c.done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(string method) { foreach (var c in Engine.coroutines) if (c.owner == (object)this && c.method == method) c.done = true; }
 		public void StopAllCoroutines() { foreach (var c in Engine.coroutines) if (c.owner == (object)this) c.done = true; }
-		public void Invoke(string method, float time) => InvokeRepeating(method, time, -1);
-		public void InvokeRepeating(string method, float time, float repeatRate) { var c = StartCoroutine(Invoker(method, time, repeatRate)); c.method = "@" + method; }
-		IEnumerator Invoker(string method, float time, float rate)
-		{
-			if (time > 0) yield return new WaitForSeconds(time); else yield return null;
-			do { Engine.Send(this, method); if (rate >= 0) yield return new WaitForSeconds(rate); } while (rate >= 0);
-		}
-		public void CancelInvoke() { foreach (var c in Engine.coroutines) if (c.owner == (object)this && c.method?.StartsWith("@") == true) c.done = true; }
-		public void CancelInvoke(string method) => StopCoroutine("@" + method);
-		public bool IsInvoking(string method) => Engine.coroutines.Exists(c => c.owner == (object)this && !c.done && c.method == "@" + method);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -368,9 +286,7 @@ namespace UnityEngine
 		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Matrix4x4 localToWorldMatrix => parentT == null ? Matrix4x4.TRS(lp, lr, ls) : parentT.localToWorldMatrix * Matrix4x4.TRS(lp, lr, ls);
 		public Transform parent { get => parentT; set => SetParent(value, true); }
-		public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -390,55 +306,15 @@ namespace UnityEngine
 			parentT = p;
 			p?.children.Add(this);
 		}
-		public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
-		public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-		public void SetSiblingIndex(int i) { if (parentT == null) return; var l = parentT.children; l.Remove(this); l.Insert(Math.Clamp(i, 0, l.Count), this); }
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-		public Transform Find(string n)
-		{
-			var t = this;
-			foreach (var part in n.Split('/'))
-			{
-				t = t.children.FirstOrDefault(c => c.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
-		public Transform FindChild(string n) => Find(n);
 		public Vector3 TransformPoint(Vector3 p) { var l = lp + lr * Vector3.Scale(ls, p); return parentT == null ? l : parentT.TransformPoint(l); }
-		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (parentT != null) p = parentT.InverseTransformPoint(p);
 			var v = Quaternion.Inverse(lr) * (p - lp);
 			return new Vector3(ls.x == 0 ? 0 : v.x / ls.x, ls.y == 0 ? 0 : v.y / ls.y, ls.z == 0 ? 0 : v.z / ls.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 TransformDirection(float x, float y, float z) => rotation * new Vector3(x, y, z);
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-		public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
-		public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
-		{
-			var q = Quaternion.Euler(euler);
-			if (relativeTo == Space.Self) localRotation = lr * q; else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self) localRotation = lr * Quaternion.AngleAxis(angle, axis); else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-		public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(t) : t;
+		public void Rotate(Vector3 euler) => localRotation = lr * Quaternion.Euler(euler);
+		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
@@ -451,10 +327,6 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100, 100), pivot = new Vector2(0.5f, 0.5f);
-		public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
-		public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-		public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
-		public enum Axis { Horizontal, Vertical }
+		public Vector2 sizeDelta = new Vector2(100, 100);
 	}
 }

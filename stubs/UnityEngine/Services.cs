@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (part 8: WWW, TouchScreenKeyboard, AndroidJavaObject, Social / game services).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Security;
@@ -13,7 +12,7 @@ using UnityEngine.SocialPlatforms;
 namespace UnityEngine
 {
 	// real HTTP request on a background task; a server certificate equal to trustedCertificate is accepted
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		public static X509Certificate2 trustedCertificate;
 		static HttpClient client;
@@ -27,13 +26,10 @@ namespace UnityEngine
 		string err;
 		Dictionary<string, string> headers = new();
 		public string url { get; }
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url)
 		{
 			this.url = url;
-			task = Task.Run(() => Fetch(postData, headers));
+			task = Task.Run(Fetch);
 			pending.Add(task);
 		}
 		// Frames run faster than a phone's: a request made in an earlier frame is answered (or timed out) before the next one.
@@ -44,20 +40,11 @@ namespace UnityEngine
 			Task.WaitAll(pending.ToArray(), 5000);
 			pending.RemoveAll(t => t.IsCompleted);
 		}
-		async Task Fetch(byte[] post, Dictionary<string, string> reqHeaders)
+		async Task Fetch()
 		{
 			try
 			{
-				if (url.StartsWith("file://")) { data = File.ReadAllBytes(new Uri(url).LocalPath); return; }
-				var req = new HttpRequestMessage(post == null ? HttpMethod.Get : HttpMethod.Post, url);
-				if (post != null)
-				{
-					req.Content = new ByteArrayContent(post);
-					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-				}
-				if (reqHeaders != null)
-					foreach (var kv in reqHeaders)
-						if (!req.Headers.TryAddWithoutValidation(kv.Key, kv.Value) && req.Content != null) { req.Content.Headers.Remove(kv.Key); req.Content.Headers.TryAddWithoutValidation(kv.Key, kv.Value); }
+				var req = new HttpRequestMessage(HttpMethod.Get, url);
 				using var resp = await Client.SendAsync(req);
 				var h = new Dictionary<string, string> { ["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase };
 				foreach (var kv in resp.Headers.Concat(resp.Content.Headers)) h[kv.Key.ToUpperInvariant()] = string.Join(", ", kv.Value);
@@ -69,28 +56,19 @@ namespace UnityEngine
 		}
 		public bool isDone => task.IsCompleted;
 		public override bool keepWaiting => !isDone;
-		public float progress => isDone ? 1 : 0;
-		public float uploadProgress => isDone ? 1 : 0;
-		public int bytesDownloaded => isDone ? data.Length : 0;
 		public string error => isDone ? err : null;
 		public byte[] bytes => isDone ? data : new byte[0];
 		public string text => isDone ? Encoding.UTF8.GetString(data) : "";
 		public Dictionary<string, string> responseHeaders => isDone ? headers : new Dictionary<string, string>();
 		// a new texture on each access; size from the PNG header (8x8 when the data is not an image, as Unity's "?" texture)
 		public Texture2D texture { get { var t = new Texture2D(8, 8); t.LoadImage(bytes); return t; } }
-		public Texture2D textureNonReadable => texture;
-		public void LoadImageIntoTexture(Texture2D t) => t.LoadImage(bytes);
-		public AudioClip GetAudioClip(bool threeD = false, bool stream = false) => AudioClip.FromWav(Path.GetFileNameWithoutExtension(url), bytes);
-		public AudioClip audioClip => GetAudioClip();
-		public void Dispose() { }
 
 		const string escaped = "`@&;:<>=?\"'/\\!#%+$,{}|^[]";
-		public static string EscapeURL(string s) => EscapeURL(s, Encoding.UTF8);
-		public static string EscapeURL(string s, Encoding e)
+		public static string EscapeURL(string s)
 		{
 			if (s == null) return null;
 			var sb = new StringBuilder();
-			foreach (var b in e.GetBytes(s))
+			foreach (var b in Encoding.UTF8.GetBytes(s))
 			{
 				if (b == ' ') sb.Append('+');
 				else if (b < 32 || b > 126 || escaped.IndexOf((char)b) >= 0) sb.Append('%').Append(b.ToString("x2"));
@@ -98,33 +76,17 @@ namespace UnityEngine
 			}
 			return sb.ToString();
 		}
-		public static string UnEscapeURL(string s) => s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
-		public static string UnEscapeURL(string s, Encoding e) => UnEscapeURL(s);
 	}
 
-	public class WWWForm
-	{
-		readonly List<string> fields = new();
-		public Dictionary<string, string> headers { get; } = new() { ["Content-Type"] = "application/x-www-form-urlencoded" };
-		public void AddField(string name, string value) => fields.Add(WWW.EscapeURL(name) + "=" + WWW.EscapeURL(value));
-		public void AddField(string name, int value) => AddField(name, value.ToString());
-		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields));
-	}
-
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress, Social, Search }
+	public enum TouchScreenKeyboardType { Default }
 	public class TouchScreenKeyboard
 	{
 		static TouchScreenKeyboard open;
 		public string text { get; set; }
 		public bool active { get; set; }
 		public bool done { get; private set; }
-		public bool wasCanceled { get; private set; }
-		public static bool visible => open != null && open.active;
-		public static bool hideInput;
-		public static bool isSupported => true;
-		public static Rect area => new Rect();
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true,
-			bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
+			bool multiline = false, bool secure = false, bool alert = false)
 		{
 			open = new TouchScreenKeyboard { text = text ?? "", active = true };
 			Application.HostPrint("keyboard: " + text);
@@ -146,19 +108,10 @@ namespace UnityEngine
 		public static readonly List<string> calls = new();
 		protected string cls;
 		protected AndroidJavaObject() { }
-		public AndroidJavaObject(string className, params object[] args) { cls = className; Rec("<init>", args); }
 		void Rec(string m, object[] a) => calls.Add(cls + "." + m + "(" + string.Join(",", a ?? new object[0]) + ")");
 		T Result<T>(string m) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject { cls = cls + "." + m } : default;
 		public void Call(string m, params object[] args) => Rec(m, args);
-		public T Call<T>(string m, params object[] args) { Rec(m, args); return Result<T>(m); }
-		public void CallStatic(string m, params object[] args) => Rec(m, args);
 		public T CallStatic<T>(string m, params object[] args) { Rec(m, args); return Result<T>(m); }
-		public T Get<T>(string f) => Result<T>(f);
-		public T GetStatic<T>(string f) => Result<T>(f);
-		public void Set<T>(string f, T v) => Rec("set " + f, new object[] { v });
-		public void SetStatic<T>(string f, T v) => Rec("set " + f, new object[] { v });
-		public IntPtr GetRawObject() => IntPtr.Zero;
-		public IntPtr GetRawClass() => IntPtr.Zero;
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) { cls = className; } }
@@ -173,14 +126,14 @@ namespace UnityEngine
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
 			if (!user.authenticated) { callback?.Invoke(false); return; }
-			if (!scores.TryGetValue(board, out var s) || score > s.value) scores[board] = new Score { leaderboardID = board, value = score, userID = user.id, date = DateTime.Now };
+			if (!scores.TryGetValue(board, out var s) || score > s.value) scores[board] = new Score { value = score, userID = user.id, date = DateTime.Now };
 			callback?.Invoke(true);
 		}
 		public static void ReportProgress(string id, double progress, Action<bool> callback)
 		{
 			if (!user.authenticated) { callback?.Invoke(false); return; }
 			if (!achievements.TryGetValue(id, out var a)) achievements[id] = a = new Achievement { id = id };
-			a.percentCompleted = Math.Max(a.percentCompleted, progress); a.lastReportedDate = DateTime.Now;
+			a.percentCompleted = Math.Max(a.percentCompleted, progress);
 			callback?.Invoke(true);
 		}
 		public static void LoadScores(string board, Action<IScore[]> callback) =>
@@ -196,33 +149,20 @@ namespace UnityEngine
 		{
 			public string userName => "Player";
 			public string id => "local";
-			public bool isFriend => false;
-			public UserState state => authenticated ? UserState.Online : UserState.Offline;
 			public bool authenticated { get; set; }
-			public bool underage => false;
-			public IUserProfile[] friends => new IUserProfile[0];
 			public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
-			public void Authenticate(Action<bool, string> callback) { authenticated = true; callback?.Invoke(true, null); }
-			public void LoadFriends(Action<bool> callback) => callback?.Invoke(true);
 		}
 		class Score : IScore
 		{
-			public string leaderboardID { get; set; }
 			public long value { get; set; }
 			public DateTime date { get; set; }
-			public string formattedValue => value.ToString();
 			public string userID { get; set; }
-			public int rank => 1;
-			public void ReportScore(Action<bool> callback) => Social.ReportScore(value, leaderboardID, callback);
 		}
 		class Achievement : IAchievement
 		{
 			public string id { get; set; }
 			public double percentCompleted { get; set; }
 			public bool completed => percentCompleted >= 100;
-			public bool hidden => false;
-			public DateTime lastReportedDate { get; set; }
-			public void ReportProgress(Action<bool> callback) => Social.ReportProgress(id, percentCompleted, callback);
 		}
 	}
 }
@@ -230,34 +170,21 @@ namespace UnityEngine
 namespace UnityEngine.SocialPlatforms
 {
 	using System;
-	public enum UserState { Online, OnlineAndAway, OnlineAndBusy, Offline, Playing }
-	public interface IUserProfile { string userName { get; } string id { get; } bool isFriend { get; } UserState state { get; } }
+	public interface IUserProfile { string userName { get; } string id { get; } }
 	public interface ILocalUser : IUserProfile
 	{
 		void Authenticate(Action<bool> callback);
-		void Authenticate(Action<bool, string> callback);
-		void LoadFriends(Action<bool> callback);
-		IUserProfile[] friends { get; }
 		bool authenticated { get; }
-		bool underage { get; }
 	}
 	public interface IScore
 	{
-		string leaderboardID { get; set; }
 		long value { get; set; }
 		DateTime date { get; }
-		string formattedValue { get; }
 		string userID { get; }
-		int rank { get; }
-		void ReportScore(Action<bool> callback);
 	}
 	public interface IAchievement
 	{
 		string id { get; set; }
-		double percentCompleted { get; set; }
 		bool completed { get; }
-		bool hidden { get; }
-		DateTime lastReportedDate { get; }
-		void ReportProgress(Action<bool> callback);
 	}
 }
