@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class MGAtlasLoader
 {
-	public class Frame
+	class Frame
 	{
 		public string sheet;
 		public float width, height;
@@ -51,7 +51,7 @@ public class MGAtlasLoader
 		}
 	}
 
-	public static Frame getFrame(string spriteName)
+	static Frame getFrame(string spriteName)
 	{
 		Frame f;
 		return _frames.TryGetValue(spriteName, out f) ? f : null;

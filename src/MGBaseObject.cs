@@ -12,7 +12,6 @@ public class MGBaseObject : MonoBehaviour
 	public bool autoDestruct = false;
 	public float framerate = 0;           // sprite frames advanced per 1/60 s; 0 = no animation
 	public bool clearMeshOnDestruct = false;
-	public int currentFrame = 0;
 	public int numFrames = 0;             // frames of the sprite (0 = not a sprite)
 	public float baseW = 2, baseH = 2;    // unscaled size in UI units (sprites: frame size)
 	public MGCoreSystem owner;            // system that created this object
@@ -20,8 +19,6 @@ public class MGBaseObject : MonoBehaviour
 
 	protected bool _visible = true;
 	protected bool _destructed = false;
-	float _s = 1;
-	bool _sSet = false;
 	float _frameTimer = 0;
 
 	public virtual void init() { }
@@ -30,7 +27,6 @@ public class MGBaseObject : MonoBehaviour
 	public virtual void refresh()
 	{
 		_frameTimer = 0;
-		currentFrame = 0;
 	}
 
 	public virtual void Update()
@@ -43,7 +39,6 @@ public class MGBaseObject : MonoBehaviour
 				if (autoDestruct) { destruct(); return; }
 				_frameTimer %= numFrames;
 			}
-			currentFrame = (int)_frameTimer;
 		}
 	}
 
@@ -69,7 +64,6 @@ public class MGBaseObject : MonoBehaviour
 
 	public void setCurrentFrame(int frame)
 	{
-		currentFrame = frame;
 		_frameTimer = frame;
 	}
 
@@ -119,11 +113,7 @@ public class MGBaseObject : MonoBehaviour
 	public float ly { get { return transform.localPosition.y; } set { Vector3 p = transform.localPosition; p.y = value; transform.localPosition = p; } }
 	public float lz { get { return transform.localPosition.z; } set { Vector3 p = transform.localPosition; p.z = value; transform.localPosition = p; } }
 
-	public float s
-	{
-		get { return _sSet ? _s : transform.localScale.x; }
-		set { _s = value; _sSet = true; transform.localScale = new Vector3(value, value, value); }
-	}
+	public float s { get { return transform.localScale.x; } set { transform.localScale = new Vector3(value, value, value); } }
 	public float sx { get { return transform.localScale.x; } set { Vector3 v = transform.localScale; v.x = value; transform.localScale = v; } }
 	public float sy { get { return transform.localScale.y; } set { Vector3 v = transform.localScale; v.y = value; transform.localScale = v; } }
 

@@ -3,10 +3,4 @@
 /// </summary>
 public class MGBitmapFontLoader
 {
-	public static MGBitmapFontLoader instance;
-
-	public MGBitmapFontLoader()
-	{
-		instance = this;
-	}
 }

@@ -12,7 +12,6 @@ public class MGCoreSystem : MGBaseObject
 
 	protected List<MGBaseObject> _objects = new List<MGBaseObject>();
 	protected List<MGCoreSystem> _subSystems = new List<MGCoreSystem>();
-	protected List<MGObjectPool> _pools = new List<MGObjectPool>();
 
 	public List<MGBaseObject> objects { get { return _objects; } }
 
@@ -126,9 +125,7 @@ public class MGCoreSystem : MGBaseObject
 
 	public MGObjectPool createObjectPool(string name)
 	{
-		MGObjectPool pool = new MGObjectPool(name);
-		_pools.Add(pool);
-		return pool;
+		return new MGObjectPool();
 	}
 
 	// Creates a child system (own GameObject under this one), registers and initialises it.

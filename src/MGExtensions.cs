@@ -1,7 +1,4 @@
+// The framework's extension namespace; the game imports it but needs none of its members.
 namespace MGExtensions
 {
-	// The framework's extension namespace; the game imports it but needs none of its members.
-	internal static class MGExtensionsInfo
-	{
-	}
 }

@@ -65,7 +65,7 @@ public static class MGGameServices
 		_lastRefresh = Time.unscaledTime;
 		List<string> ids = new List<string>();
 		foreach (DataTypes.Leaderboard lb in Data.leaderboard) {
-			if (lb != Data.leaderboard.none) ids.Add((string)(DLeaderboard)lb);
+			if (lb != Data.leaderboard.none) ids.Add(lb.id);
 		}
 		int pending = ids.Count;
 		foreach (string id in ids) {

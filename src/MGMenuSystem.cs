@@ -31,7 +31,6 @@ public class MGMenuSystem : MGCoreSystem
 	public override void init()
 	{
 		base.init();
-		instance = this;
 		_uiCamera = GetComponentInChildren<Camera>();
 	}
 

@@ -15,16 +15,10 @@ public class MGObjectPool
 		public Vector3 scale;
 	}
 
-	public string name;
 	List<MGBaseObject> _objects = new List<MGBaseObject>();
 	int _snapshotFrames = 0;
 	// Oldest first; the newest snapshot is the last entry (as the engine's FrameSnapshots).
 	List<ObjState[]> _snapshots = new List<ObjState[]>();
-
-	public MGObjectPool(string inName)
-	{
-		name = inName;
-	}
 
 	public void addObjectToPool(MGBaseObject obj)
 	{

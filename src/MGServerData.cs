@@ -16,13 +16,8 @@ public class MGServerData : MonoBehaviour
 		return _instance;
 	}}
 
-	public bool isLoaded;
 	public event Action OnLoaded;
 	private Dictionary<string, string> _values = new Dictionary<string, string>();
-
-	void Awake() {
-		_instance = this;
-	}
 
 	void Start() {
 		if (!string.IsNullOrEmpty(serverURL)) StartCoroutine(load());
@@ -39,7 +34,6 @@ public class MGServerData : MonoBehaviour
 			int eq = line.IndexOf('=');
 			if (eq > 0) _values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
 		}
-		isLoaded = true;
 		if (OnLoaded != null) OnLoaded();
 	}
 

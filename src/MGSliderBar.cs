@@ -18,8 +18,7 @@ public class MGSliderBar : MGUIObject
 	bool _snap;
 	string _storageKey, _label;
 	Action<MGSliderBar, float> _onChange, _onSave;
-	List<float> _overrideFrom = new List<float>(), _overrideTo = new List<float>();
-	List<string> _overrideLabel = new List<string>();
+	List<(float from, float to, string label)> _overrides = new List<(float, float, string)>();
 
 	public void setup(float min, float max, float defaultVal, int numSteps, bool snap, Action<MGSliderBar, float> onChange,
 		Action<MGSliderBar, float> onSave, string storageKey, string label, int labelGap)
@@ -45,23 +44,21 @@ public class MGSliderBar : MGUIObject
 	// Shows label while the value is in [from, to).
 	public void addLabelOverride(float from, float to, string label)
 	{
-		_overrideFrom.Add(from);
-		_overrideTo.Add(to);
-		_overrideLabel.Add(label);
+		_overrides.Add((from, to, label));
 	}
 
 	public void updateLabelDisplay()
 	{
 		string text = _label + ": " + value.ToString("0.00");
-		for (int i = 0; i < _overrideLabel.Count; i++)
-			if (value >= _overrideFrom[i] && value < _overrideTo[i])
-				text = _label + ": " + _overrideLabel[i];
+		foreach (var o in _overrides)
+			if (value >= o.from && value < o.to)
+				text = _label + ": " + o.label;
 		sliderLabel.setString(text);
 	}
 
 	void placeHandle()
 	{
-		float p = _max > _min ? (value - _min) / (_max - _min) : 0;
+		float p = (value - _min) / (_max - _min);
 		sliderHandle.lx = (p - 0.5f) * sliderBase.w;
 	}
 
@@ -72,12 +69,11 @@ public class MGSliderBar : MGUIObject
 		if (uii.currentPhase == MGUIInteraction.interactionPhase.moved)
 		{
 			Vector3 local = transform.InverseTransformPoint(MGMenuSystem.instance.screenToUI(uii.touchPosition));
-			float p = Mathf.Clamp01(local.x / Mathf.Max(sliderBase.w, 0.001f) + 0.5f);
-			if (_snap && _numSteps > 0) p = Mathf.Round(p * _numSteps) / _numSteps;
+			float p = Mathf.Clamp01(local.x / sliderBase.w + 0.5f);
+			if (_snap) p = Mathf.Round(p * _numSteps) / _numSteps;
 			value = _min + p * (_max - _min);
 			placeHandle();
 			updateLabelDisplay();
-			MGLocalStorage.setFloat(_storageKey, value);
 			if (_onChange != null) _onChange(this, value);
 		}
 		else if (uii.currentPhase == MGUIInteraction.interactionPhase.up)

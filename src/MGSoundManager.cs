@@ -17,9 +17,8 @@ public class MGSoundManager : MonoBehaviour
 
 	public float _audioSoundVolume = 1f;
 	public float _audioMusicVolume = 1f;
-	// What plays now, for anyone who asks: the music's id (null when stopped) and the last effect.
+	// The music's id while it plays, null when stopped.
 	public string currentMusic;
-	public string lastSound;
 
 	private Dictionary<string, MGSoundObj> _sounds = new Dictionary<string, MGSoundObj>();
 	private Dictionary<string, AudioSource> _loops = new Dictionary<string, AudioSource>();
@@ -86,7 +85,6 @@ public class MGSoundManager : MonoBehaviour
 		if (s == null) return;
 		_effects.pitch = pitch;
 		_effects.PlayOneShot(s.aClip, volume * _audioSoundVolume);
-		lastSound = name;
 	}
 
 	// A looping sound on the owner's object, so it follows it and ends with it.

@@ -11,10 +11,8 @@ public class MGTextField : MGUIObject
 
 	public static Font defaultFont;
 	public static Color defaultColor = Color.white;
-	public const int defaultSize = 40;
 
 	public Text uText;
-	public hAlign horizontalAlign = hAlign.center;
 	public float wrapWidth = 0;
 
 	public void setup(string text, hAlign h, Color color, Font font, int size, float width)
@@ -22,9 +20,8 @@ public class MGTextField : MGUIObject
 		RectTransform rt = gameObject.AddComponent<RectTransform>();
 		uText = gameObject.AddComponent<Text>();
 		uText.font = font != null ? font : defaultFont;
-		uText.fontSize = size > 0 ? size : defaultSize;
+		uText.fontSize = size > 0 ? size : 40;
 		uText.color = color;
-		horizontalAlign = h;
 		uText.alignment = h == hAlign.left ? TextAnchor.MiddleLeft : (h == hAlign.right ? TextAnchor.MiddleRight : TextAnchor.MiddleCenter);
 		wrapWidth = width;
 		uText.text = text;

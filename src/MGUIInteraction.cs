@@ -15,7 +15,6 @@ public class MGUIInteraction
 	public interactionPhase currentPhase = interactionPhase.up;
 	public float hitScale = 1f;
 	public string stringVal = "";
-	public int intVal = -1;
 	// Touch position in pixels of the phase being delivered.
 	public Vector3 touchPosition;
 

@@ -9,7 +9,6 @@ public class MGUIScreenBase : MGCoreSystem
 {
 	public bool validInScreenNavTrail = true;
 	public bool didInit = false;
-	public bool isOpen = false;
 	protected bool _handleBackButton = true;
 	string _customInputVal = "";
 
@@ -30,13 +29,11 @@ public class MGUIScreenBase : MGCoreSystem
 
 	public virtual void openScreen()
 	{
-		isOpen = true;
 		createScreenArrangement();
 	}
 
 	public virtual void closeScreen()
 	{
-		isOpen = false;
 		destructObjects();
 	}
 
@@ -80,7 +77,6 @@ public class MGUIScreenBase : MGCoreSystem
 	{
 		MGButton btn = makeSprite<MGButton>(sprite);
 		setObjectInteraction(btn, handler, MGUIInteraction.interactionPhase.up, hitScale, stringVal);
-		btn.interaction.intVal = intVal;
 		onObjectCreated(btn);
 		return btn;
 	}
