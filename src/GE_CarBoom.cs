@@ -12,9 +12,7 @@ public class GE_CarBoom : MGBaseObject
 	{
 		base.Update();
 		_age += Time.deltaTime;
-		if (_age > lifeTime) {
-			_age = float.MinValue;
+		if (_age > lifeTime)
 			destruct();
-		}
 	}
 }

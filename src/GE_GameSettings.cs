@@ -20,15 +20,14 @@ public static class GE_GameSettings
 	}
 	private static void setTime(string key, DateTime? t) { MGLocalStorage.setString(key, t.HasValue ? t.Value.Ticks.ToString(CultureInfo.InvariantCulture) : "0"); }
 
-	// Trusted time when the server's clock is known, else the device's.
-	private static DateTime now { get { return GE_Timer.instance.statusOk() ? GE_Timer.instance.now : DateTime.UtcNow; } }
+	private static DateTime now { get { return GE_Timer.instance.now; } }
 
 	//=====================================================
 	// Cars, purchases, language
 	//=====================================================
 	public static int carCost { get { return 500; } }
-	public static readonly TimeSpan freebiePeriod = TimeSpan.FromHours(12);
-	public static readonly TimeSpan sharePeriod = TimeSpan.FromDays(1);
+	private static readonly TimeSpan freebiePeriod = TimeSpan.FromHours(12);
+	private static readonly TimeSpan sharePeriod = TimeSpan.FromDays(1);
 
 	public static string selectedCar {
 		get { return MGLocalStorage.getString("selectedCar", MGLocalStorage.getString("firstCar", string.Empty)); }
@@ -47,10 +46,7 @@ public static class GE_GameSettings
 			MGLocalStorage.setString("ownedCars", MGLocalStorage.getString("ownedCars", "|") + carDataID + "|");
 	}
 
-	public static int numCarsOwned { get {
-		if (GE_Assets.instance == null) return MGLocalStorage.getString("ownedCars", "|").Split(new[] {'|'}, StringSplitOptions.RemoveEmptyEntries).Length;
-		return GE_Assets.instance.loadedCarsList.FindAll(c => c.isOwned).Count;
-	}}
+	public static int numCarsOwned { get { return GE_Assets.instance.loadedCarsList.FindAll(c => c.isOwned).Count; } }
 
 	// The first free car comes one period after the first look.
 	public static TimeSpan timeTilFreebie { get {
@@ -69,13 +65,13 @@ public static class GE_GameSettings
 	// A special car is unlocked by the hasHit… flag of the same name, e.g. "hasHitCow".
 	public static bool specialCarUnlocked(string specialUnlockID)
 	{
-		return !string.IsNullOrEmpty(specialUnlockID) && specialUnlockID.StartsWith("hasHit") && getBool(specialUnlockID);
+		return getBool(specialUnlockID);
 	}
 
 	// Owns the car whose sponsorUnlockCode is the code; its carDataID, or null.
 	public static string TryUnlockCar(string code)
 	{
-		if (string.IsNullOrEmpty(code) || GE_Assets.instance == null) return null;
+		if (string.IsNullOrEmpty(code)) return null;
 		GE_PlayerCar car = GE_Assets.instance.loadedCarsList.Find(c => string.Equals(c.sponsorUnlockCode, code.Trim(), StringComparison.OrdinalIgnoreCase));
 		if (car == null) return null;
 		setCarOwned(car.carDataID);
@@ -84,7 +80,7 @@ public static class GE_GameSettings
 
 	public static bool hasPurchasediAP(string productID)
 	{
-		return !string.IsNullOrEmpty(productID) && getBool("iap_" + productID);
+		return getBool("iap_" + productID);
 	}
 
 	public static void setItemPurchaseded(string productID)
@@ -188,10 +184,8 @@ public static class GE_GameSettings
 
 	public static void addToDrySpell(int n) { addInt("drySpell", n); }
 	public static void clearDrySpell() { MGLocalStorage.setInt("drySpell", 0); }
-	public static int drySpell { get { return MGLocalStorage.getInt("drySpell", 0); } }
 	public static void addToUnder30Runs(int n) { addInt("under30Runs", n); }
 	public static void clearUnder30Runs() { MGLocalStorage.setInt("under30Runs", 0); }
-	public static int under30Runs { get { return MGLocalStorage.getInt("under30Runs", 0); } }
 
 	public static void addToTotalDriftingTime(float seconds) { MGLocalStorage.setFloat("totalDriftingTime", totalDriftingTime + seconds); }
 	public static float totalDriftingTime { get { return MGLocalStorage.getFloat("totalDriftingTime", 0f); } }
@@ -200,9 +194,9 @@ public static class GE_GameSettings
 	//=====================================================
 	// Missions: one at a time, in order; active from generateMission until met
 	//=====================================================
-	public enum MissionKind {coinCombo, coinsCollected, distance, onTrackTime, timeSpentDrifting};
+	private enum MissionKind {coinCombo, coinsCollected, distance, onTrackTime, timeSpentDrifting};
 
-	public class Mission
+	private class Mission
 	{
 		public MissionKind kind;
 		public float target;	// combo, coins, raw distance, seconds
@@ -210,7 +204,7 @@ public static class GE_GameSettings
 		public Mission(MissionKind k, float t, int c) { kind = k; target = t; coins = c; }
 	}
 
-	public static readonly Mission[] missions = {
+	private static readonly Mission[] missions = {
 		new Mission(MissionKind.coinsCollected, 10, 25), new Mission(MissionKind.distance, 2000, 25),
 		new Mission(MissionKind.onTrackTime, 10, 25), new Mission(MissionKind.coinCombo, 5, 25),
 		new Mission(MissionKind.timeSpentDrifting, 5, 25), new Mission(MissionKind.coinsCollected, 20, 50),
@@ -230,7 +224,7 @@ public static class GE_GameSettings
 	public static int getMissionNum() { return MGLocalStorage.getInt("missionsComplete", 0) + 1; }
 
 	// The mission of this race, or null (none generated, met, or all done).
-	public static Mission currentMission { get; private set; }
+	private static Mission currentMission;
 
 	public static void generateMission()
 	{
@@ -257,13 +251,11 @@ public static class GE_GameSettings
 	//=====================================================
 	// Coins
 	//=====================================================
-	private static int? _coinsPreAddition;
-
 	public static int numCoins { get { return MGLocalStorage.getInt("numCoins", 0); } }
 	public static int totalCoinsAllTime { get { return MGLocalStorage.getInt("totalCoinsAllTime", 0); } }
 
 	// The balance before the last run's coins were added (the game over counts up from it).
-	public static int coinsPreAddition { get { return _coinsPreAddition ?? numCoins; } set { _coinsPreAddition = value; } }
+	public static int coinsPreAddition;
 
 	public static void addCoins(int amount)
 	{
@@ -276,7 +268,7 @@ public static class GE_GameSettings
 	{
 		if (amount > numCoins) return false;
 		addInt("numCoins", -amount);
-		_coinsPreAddition = numCoins;
+		coinsPreAddition = numCoins;
 		return true;
 	}
 

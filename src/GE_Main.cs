@@ -64,7 +64,7 @@ public class GE_Main : MonoBehaviour
 
 	private void onDataLoaded()
 	{
-		MGServerData.serverURL = Data.GAMEDATA.ServerURL;
+		MGServerData.serverURL = Data.GAMEDATA.settings.ServerURL;
 		MGServerData.instance.OnLoaded += onServerDataLoaded;
 
 		// First launch: the intro car is the first car, selected and owned.
@@ -194,11 +194,6 @@ public class GE_Main : MonoBehaviour
 			_saveRequired = false;
 			Debug.Log("Progress saved: coins " + GE_GameSettings.numCoins + ", distance " + GE_GameSettings.totalDistance);
 		}
-	}
-
-	void OnApplicationPause(bool paused)
-	{
-		OnApplicationFocus(!paused);
 	}
 
 	void OnApplicationFocus(bool focus)

@@ -10,8 +10,8 @@ namespace DataTypes
 	// A sheet shipped as Resources/sheets/<NAME>.txt: tab-separated, the first line holds the column names.
 	public abstract class Sheet
 	{
-		public string[] columns = new string[0];
-		public List<string[]> rows = new List<string[]>();
+		protected string[] columns = new string[0];
+		protected List<string[]> rows = new List<string[]>();
 		private string _name;
 
 		protected Sheet(string name)
@@ -39,7 +39,7 @@ namespace DataTypes
 		protected virtual void fill() {}
 
 		// The cell of a row under a column name ("" where the row is short or the column missing).
-		public string cell(string[] row, string column)
+		protected string cell(string[] row, string column)
 		{
 			int i = Array.IndexOf(columns, column);
 			return i >= 0 && i < row.Length ? row[i] : string.Empty;
@@ -62,8 +62,6 @@ namespace DataTypes
 	{
 		public GAMEDATA settings = new GAMEDATA();
 		public SheetGAMEDATA() : base("GAMEDATA") {}
-
-		public string ServerURL { get { return settings.ServerURL; } }
 
 		protected override void fill()
 		{
@@ -111,7 +109,7 @@ namespace DataTypes
 		public Copy get(string id)
 		{
 			Copy c;
-			return _rows.TryGetValue(id, out c) ? c : new Copy(id, false, id, null, null, null, null, null, null, null, null, null, null, null, null);
+			return _rows.TryGetValue(id, out c) ? c : new Copy {id = id, en = id};
 		}
 
 		protected override void fill()
@@ -163,11 +161,6 @@ namespace DataTypes
 		public static implicit operator string(Achievement a)
 		{
 			return a == null ? null : a.id;
-		}
-
-		public override string ToString()
-		{
-			return id;
 		}
 	}
 
