@@ -150,10 +150,9 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 	{
 		GE_PlayerCar carData = GE_Assets.instance.loadedCarsList[_carIndex];
 		int cost = GE_GameSettings.carCost;
-		if (GE_GameSettings.numCoins < cost)
+		if (!GE_GameSettings.spendCoins(cost))
 			return;
 
-		GE_GameSettings.spendCoins(cost);
 		GE_GameSettings.setCarOwned(carData.carDataID);
 		GE_Analytics.PurchaseCarWithCoins(carData.carDisplayName, GE_GameSettings.numCarsOwned);
 		GE_Analytics.SpendCoins(cost, carData.carDataID);

@@ -32,7 +32,7 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base
 		MGButton watchBtn = createButtonSprite("gIconWatchAd", handleWatch, string.Empty);
 		watchBtn.y = timesTwo.y - timesTwo.h2 - watchBtn.h2 - 60f;
 
-		MGButton skipBtn = createButtonSprite("gIconClose", handleSkip, string.Empty);
+		MGButton skipBtn = createButtonSprite("gIconClose", handleBack, string.Empty);
 		skipBtn.s = 0.75f;
 		skipBtn.y = bottomBorder + skipBtn.h2 + 60f;
 	}
@@ -58,11 +58,6 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base
 	void handleWatch(MGUIInteraction uii)
 	{
 		GE_Advertising.ShowRewardVideo();
-	}
-
-	void handleSkip(MGUIInteraction uii)
-	{
-		handleBack(uii);
 	}
 
 	protected override void handleBack(MGUIInteraction uii = null)

@@ -40,7 +40,6 @@ public class UI_Screen_Gameplay : UI_Screen_Thumbdrift_Base
 	{
 		_useBG = false;
 		base.createScreenArrangement();
-		instance = this;
 
 		createBackBtn();
 		pauseGraphic = null;

@@ -23,7 +23,6 @@ public class UI_Screen_Notification : UI_Screen_Thumbdrift_Base
 	{
 		_useBG = false;
 		base.createScreenArrangement();
-		instance = this;
 	}
 
 	/// <summary>
@@ -39,7 +38,7 @@ public class UI_Screen_Notification : UI_Screen_Thumbdrift_Base
 			MGBaseObject banner = createSprite(bannerSprite);
 			banner.s = rightBorder * 2f / banner.w;
 			banner.y = y;
-			setObjectInteraction(banner, handleContinue);
+			setObjectInteraction(banner, handleBack);
 			y = banner.y - banner.h2;
 		}
 
@@ -49,13 +48,8 @@ public class UI_Screen_Notification : UI_Screen_Thumbdrift_Base
 		MGTextField subtitleText = createText(subtitle, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.white, GE_Assets.instance.font_DINAlternateBold, 48);
 		subtitleText.y = titleText.y - titleText.h2 - subtitleText.h2 - 20f;
 
-		MGButton continueBtn = createButtonSprite("gIconNext", handleContinue, string.Empty);
+		MGButton continueBtn = createButtonSprite("gIconNext", handleBack, string.Empty);
 		continueBtn.y = subtitleText.y - subtitleText.h2 - continueBtn.h2 - 60f;
-	}
-
-	void handleContinue(MGUIInteraction uii)
-	{
-		handleBack(uii);
 	}
 
 	protected override void handleBack(MGUIInteraction uii = null)

@@ -55,7 +55,7 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 		shareBtn.x = rightBorder - shareBtn.w2 - 40f;
 		shareBtn.y = bottomBorder + shareBtn.h2 + 40f;
 
-		MGButton closeBtn = createButtonSprite("gIconClose", handleClose, string.Empty);
+		MGButton closeBtn = createButtonSprite("gIconClose", handleBack, string.Empty);
 		closeBtn.x = rightBorder - closeBtn.w2 - 40f;
 		closeBtn.y = topBorder - closeBtn.h2 - 40f;
 	}
@@ -94,11 +94,6 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 		MGLocalStorage.setInt("hasUsedReplay", 1);
 		MGLocalStorage.setInt("numRacesWithoutSharing", 0);
 		MGMenuSystem.instance.openUIScreen<UI_Screen_Gameover>("didShare");
-	}
-
-	void handleClose(MGUIInteraction uii)
-	{
-		handleBack(uii);
 	}
 
 	protected override void handleBack(MGUIInteraction uii = null)

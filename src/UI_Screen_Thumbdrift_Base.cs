@@ -64,14 +64,9 @@ public class UI_Screen_Thumbdrift_Base : MGUIScreenBase
 	// A back button in the top-left corner that calls handleBack.
 	public void createBackBtn()
 	{
-		backBtn = createButtonSprite("gIconBack", onBackBtn, string.Empty, -1, 1.25f);
+		backBtn = createButtonSprite("gIconBack", handleBack, string.Empty, -1, 1.25f);
 		backBtn.x = leftBorder + backBtn.w2 + 30;
 		backBtn.y = topBorder - backBtn.h2 - 30;
-	}
-
-	void onBackBtn(MGUIInteraction uii)
-	{
-		handleBack(uii);
 	}
 
 	// Texts are slanted by default; new objects are registered for the fade-up while enabled.
