@@ -6,8 +6,7 @@ using System.Globalization;
 // The scene's main object: starts the services, loads the data, opens the first screen and owns the race engine.
 public class GE_Main : MonoBehaviour
 {
-	private static GE_Main _instance;
-	public static GE_Main instance { get { return _instance; } }
+	public static GE_Main instance;
 
 	// Scene fields
 	public GoogleAnalyticsV4 analytics;
@@ -32,7 +31,7 @@ public class GE_Main : MonoBehaviour
 
 	void Awake()
 	{
-		_instance = this;
+		instance = this;
 	}
 
 	void Start()

@@ -4,8 +4,7 @@ using System.Diagnostics;
 // Trusted time: the game server's clock (NetChecker.serverTime) plus the time elapsed since it was read.
 public class GE_Timer
 {
-	private static GE_Timer _instance = new GE_Timer();
-	public static GE_Timer instance { get { return _instance; } }
+	public static readonly GE_Timer instance = new GE_Timer();
 
 	private DateTime? _serverTime;
 	private Stopwatch _sinceRead = new Stopwatch();

@@ -60,7 +60,7 @@ public class MGCoreSystem : MGBaseObject
 	// Instantiates prefab (named as the prefab), gets or adds T and parents it under parent.
 	public static T instantiateObj<T>(Transform prefab, Transform parent) where T : MGBaseObject
 	{
-		GameObject go = Instantiate(prefab.gameObject) as GameObject;
+		GameObject go = Instantiate(prefab.gameObject);
 		go.name = prefab.name;
 		T obj = go.GetComponent<T>();
 		if (obj == null) obj = go.AddComponent<T>();
@@ -86,10 +86,7 @@ public class MGCoreSystem : MGBaseObject
 
 	public T createObj<T>(string name) where T : MGBaseObject
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = transform;
-		go.transform.localPosition = Vector3.zero;
-		T obj = adopt(go.AddComponent<T>());
+		T obj = adopt(newChild(name).AddComponent<T>());
 		obj.init();
 		return obj;
 	}
@@ -99,14 +96,20 @@ public class MGCoreSystem : MGBaseObject
 		return createObj<MGBaseObject>(prefab);
 	}
 
+	// A new GameObject at this system's origin.
+	protected GameObject newChild(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = transform;
+		go.transform.localPosition = Vector3.zero;
+		return go;
+	}
+
 	// A sprite: a GameObject with a MeshRenderer using its atlas material, sized from the frame list.
 	protected T makeSprite<T>(string inSpriteName) where T : MGBaseObject
 	{
-		GameObject go = new GameObject(inSpriteName);
-		MeshRenderer mr = go.AddComponent<MeshRenderer>();
-		mr.sharedMaterial = MGAtlasLoader.getMaterial(inSpriteName);
-		go.transform.parent = transform;
-		go.transform.localPosition = Vector3.zero;
+		GameObject go = newChild(inSpriteName);
+		go.AddComponent<MeshRenderer>().sharedMaterial = MGAtlasLoader.getMaterial(inSpriteName);
 		T obj = adopt(go.AddComponent<T>());
 		MGAtlasLoader.applyFrame(obj, inSpriteName);
 		obj.init();
@@ -131,10 +134,7 @@ public class MGCoreSystem : MGBaseObject
 	// Creates a child system (own GameObject under this one), registers and initialises it.
 	public T addSubSystem<T>() where T : MGCoreSystem
 	{
-		GameObject go = new GameObject(typeof(T).Name);
-		go.transform.parent = transform;
-		go.transform.localPosition = Vector3.zero;
-		T sys = go.AddComponent<T>();
+		T sys = newChild(typeof(T).Name).AddComponent<T>();
 		_subSystems.Add(sys);
 		sys.init();
 		return sys;

@@ -63,10 +63,7 @@ public class MGUIScreenBase : MGCoreSystem
 	public MGTextField createText(string text, MGTextField.hAlign h = MGTextField.hAlign.center, MGTextField.vAlign v = MGTextField.vAlign.center,
 		Color? color = null, Font font = null, int size = 0, float width = 0)
 	{
-		GameObject go = new GameObject("text");
-		go.transform.parent = transform;
-		go.transform.localPosition = Vector3.zero;
-		MGTextField tf = adopt(go.AddComponent<MGTextField>());
+		MGTextField tf = adopt(newChild("text").AddComponent<MGTextField>());
 		tf.setup(text, h, color ?? MGTextField.defaultColor, font, size, width);
 		tf.init();
 		onObjectCreated(tf);
@@ -86,9 +83,7 @@ public class MGUIScreenBase : MGCoreSystem
 		MGButton btn = createButtonSprite(sprite, handler, stringVal, intVal, hitScale);
 		btn.label = createText(label);
 		btn.label.transform.parent = btn.transform;
-		btn.label.lx = 0;
-		btn.label.ly = 0;
-		btn.label.lz = -10;
+		btn.label.transform.localPosition = new Vector3(0, 0, -10);
 		return btn;
 	}
 

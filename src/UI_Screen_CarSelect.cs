@@ -176,9 +176,6 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 
 	void purchaseCallback(IAP_GENERIC_STATE state, string productID)
 	{
-		if (state == IAP_GENERIC_STATE.deferred)
-			return;
-
 		MGIAP.TransactionComplete -= purchaseCallback;
 		if (state == IAP_GENERIC_STATE.succeeded)
 		{
