@@ -62,7 +62,7 @@ public static class GE_GameSettings
 		setTime("freebieAnchor", now);
 	}
 
-	// A special car is unlocked by the hasHit… flag of the same name, e.g. "hasHitCow".
+	// A special car is unlocked by the saved flag its specialUnlockID names, e.g. "hasHitCow".
 	public static bool specialCarUnlocked(string specialUnlockID)
 	{
 		return getBool(specialUnlockID);

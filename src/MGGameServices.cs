@@ -69,9 +69,8 @@ public static class MGGameServices
 		}
 		int pending = ids.Count;
 		foreach (string id in ids) {
-			string boardID = id;
-			Social.LoadScores(boardID, delegate(IScore[] scores) {
-				_scores[boardID] = scores ?? new IScore[0];
+			Social.LoadScores(id, delegate(IScore[] scores) {
+				_scores[id] = scores;
 				if (--pending == 0 && OnLeaderboardsLoaded != null) OnLeaderboardsLoaded();
 			});
 		}
