@@ -6,8 +6,7 @@ using System.Globalization;
 // The scene's main object: starts the services, loads the data, opens the first screen and owns the race engine.
 public class GE_Main : MonoBehaviour
 {
-	private static GE_Main _instance;
-	public static GE_Main instance { get { return _instance; } }
+	public static GE_Main instance;
 
 	// Scene fields
 	public GoogleAnalyticsV4 analytics;
@@ -32,7 +31,7 @@ public class GE_Main : MonoBehaviour
 
 	void Awake()
 	{
-		_instance = this;
+		instance = this;
 	}
 
 	void Start()
@@ -64,7 +63,7 @@ public class GE_Main : MonoBehaviour
 
 	private void onDataLoaded()
 	{
-		MGServerData.serverURL = Data.GAMEDATA.ServerURL;
+		MGServerData.serverURL = Data.GAMEDATA.settings.ServerURL;
 		MGServerData.instance.OnLoaded += onServerDataLoaded;
 
 		// First launch: the intro car is the first car, selected and owned.
@@ -194,11 +193,6 @@ public class GE_Main : MonoBehaviour
 			_saveRequired = false;
 			Debug.Log("Progress saved: coins " + GE_GameSettings.numCoins + ", distance " + GE_GameSettings.totalDistance);
 		}
-	}
-
-	void OnApplicationPause(bool paused)
-	{
-		OnApplicationFocus(!paused);
 	}
 
 	void OnApplicationFocus(bool focus)

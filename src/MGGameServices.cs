@@ -65,13 +65,12 @@ public static class MGGameServices
 		_lastRefresh = Time.unscaledTime;
 		List<string> ids = new List<string>();
 		foreach (DataTypes.Leaderboard lb in Data.leaderboard) {
-			if (lb != Data.leaderboard.none) ids.Add((string)(DLeaderboard)lb);
+			if (lb != Data.leaderboard.none) ids.Add(lb.id);
 		}
 		int pending = ids.Count;
 		foreach (string id in ids) {
-			string boardID = id;
-			Social.LoadScores(boardID, delegate(IScore[] scores) {
-				_scores[boardID] = scores ?? new IScore[0];
+			Social.LoadScores(id, delegate(IScore[] scores) {
+				_scores[id] = scores;
 				if (--pending == 0 && OnLeaderboardsLoaded != null) OnLeaderboardsLoaded();
 			});
 		}

@@ -9,7 +9,6 @@ public class MGUIScreenBase : MGCoreSystem
 {
 	public bool validInScreenNavTrail = true;
 	public bool didInit = false;
-	public bool isOpen = false;
 	protected bool _handleBackButton = true;
 	string _customInputVal = "";
 
@@ -30,13 +29,11 @@ public class MGUIScreenBase : MGCoreSystem
 
 	public virtual void openScreen()
 	{
-		isOpen = true;
 		createScreenArrangement();
 	}
 
 	public virtual void closeScreen()
 	{
-		isOpen = false;
 		destructObjects();
 	}
 
@@ -66,10 +63,7 @@ public class MGUIScreenBase : MGCoreSystem
 	public MGTextField createText(string text, MGTextField.hAlign h = MGTextField.hAlign.center, MGTextField.vAlign v = MGTextField.vAlign.center,
 		Color? color = null, Font font = null, int size = 0, float width = 0)
 	{
-		GameObject go = new GameObject("text");
-		go.transform.parent = transform;
-		go.transform.localPosition = Vector3.zero;
-		MGTextField tf = adopt(go.AddComponent<MGTextField>());
+		MGTextField tf = adopt(newChild("text").AddComponent<MGTextField>());
 		tf.setup(text, h, color ?? MGTextField.defaultColor, font, size, width);
 		tf.init();
 		onObjectCreated(tf);
@@ -80,7 +74,6 @@ public class MGUIScreenBase : MGCoreSystem
 	{
 		MGButton btn = makeSprite<MGButton>(sprite);
 		setObjectInteraction(btn, handler, MGUIInteraction.interactionPhase.up, hitScale, stringVal);
-		btn.interaction.intVal = intVal;
 		onObjectCreated(btn);
 		return btn;
 	}
@@ -90,9 +83,7 @@ public class MGUIScreenBase : MGCoreSystem
 		MGButton btn = createButtonSprite(sprite, handler, stringVal, intVal, hitScale);
 		btn.label = createText(label);
 		btn.label.transform.parent = btn.transform;
-		btn.label.lx = 0;
-		btn.label.ly = 0;
-		btn.label.lz = -10;
+		btn.label.transform.localPosition = new Vector3(0, 0, -10);
 		return btn;
 	}
 
