@@ -7,7 +7,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".thumbdrift");
+		string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".drift-game");
 		bool webDemo = false, server = true;
 		for (int i = 0; i < args.Length; i++) {
 			if (args[i] == "--data" && i + 1 < args.Length) data = Path.GetFullPath(args[++i]);
