@@ -53,15 +53,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 		carCam.transform.LookAt(car.transform);
 		carCam.gameObject.GetComponent<Camera>().fieldOfView = 60f;
 
-		MGTextField balance = createText(GE_GameSettings.numCoins.ToString("n0"), MGTextField.hAlign.left, MGTextField.vAlign.center, Color.white, GE_Assets.instance.englishFont, 56);
-		balance.rz = 0f;
-		balance.x = rightBorder - 200f;
-		balance.y = topBorder - 70f;
-		MGBaseObject balanceIcon = createSprite("gCoinIcon");
-		balanceIcon.s = 0.3f;
-		balanceIcon.rz = 0f;
-		balanceIcon.x = balance.x - balanceIcon.w2 - 15f;
-		balanceIcon.y = balance.y;
+		createCoinCount(GE_GameSettings.numCoins.ToString("n0"), rightBorder - 200f);
 
 		MGTextField carName = createText(carData.carDisplayName, MGTextField.hAlign.center, MGTextField.vAlign.center, GE_Assets.instance.color_UI_gold, GE_Assets.instance.englishFont, 64);
 		carName.rz = 0f;

@@ -54,17 +54,7 @@ public class UI_Screen_Gameplay : UI_Screen_Thumbdrift_Base
 		_distText.rz = 0f;
 		_distText.y = topBorder - 110f;
 
-		_coinText = createText("0", MGTextField.hAlign.left, MGTextField.vAlign.center, Color.white, GE_Assets.instance.englishFont, 56);
-		_coinText.rz = 0f;
-		_coinText.x = rightBorder - 170f;
-		_coinText.y = topBorder - 70f;
-
-		MGBaseObject coinIcon = createSprite("gCoinIcon");
-		coinIcon.s = 0.3f;
-		coinIcon.rz = 0f;
-		coinIcon.x = _coinText.x - coinIcon.w2 - 15f;
-		coinIcon.y = _coinText.y;
-		coinIcon.transform.SetParent(_coinText.transform);
+		_coinText = createCoinCount("0", rightBorder - 170f);
 
 		_tutorialText = createText(string.Empty, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.white, GE_Assets.instance.englishFont, 200);
 		_tutorialText.rz = 0f;

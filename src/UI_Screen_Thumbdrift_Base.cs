@@ -61,6 +61,22 @@ public class UI_Screen_Thumbdrift_Base : MGUIScreenBase
 		_noAlpha.Clear();
 	}
 
+	// A coin count in the top-right corner with the coin icon beside it (the icon is a child of the text).
+	protected MGTextField createCoinCount(string text, float x)
+	{
+		MGTextField count = createText(text, MGTextField.hAlign.left, MGTextField.vAlign.center, Color.white, GE_Assets.instance.englishFont, 56);
+		count.rz = 0f;
+		count.x = x;
+		count.y = topBorder - 70f;
+		MGBaseObject icon = createSprite("gCoinIcon");
+		icon.s = 0.3f;
+		icon.rz = 0f;
+		icon.x = count.x - icon.w2 - 15f;
+		icon.y = count.y;
+		icon.transform.SetParent(count.transform);
+		return count;
+	}
+
 	// A back button in the top-left corner that calls handleBack.
 	public void createBackBtn()
 	{

@@ -142,6 +142,15 @@ public static class Race
 		Host.Frames(190);
 	}
 
+	// A race from the menus run into gameplay, then crashed, to the game over.
+	public static void RunToGameover(int frames)
+	{
+		Assert.Equal(ENGINE_MODE.gameplay, FromMenu(frames: frames).engineMode);
+		Host.Frames(60);
+		Crash();
+		ToGameover();
+	}
+
 	// After a crash: past the double-coins offer (when made) to the game over, and a second there.
 	public static void ToGameover()
 	{

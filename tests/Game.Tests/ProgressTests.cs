@@ -10,10 +10,7 @@ public class ProgressTests
 	public void AMissionPaysOnceAndProgressIsReadInTheNextStart()
 	{
 		string dir = Play.Start();
-		Assert.Equal(ENGINE_MODE.gameplay, Race.FromMenu(frames: 900).engineMode);
-		Host.Frames(60);
-		Race.Crash();
-		Race.ToGameover();
+		Race.RunToGameover(900);
 		Assert.Equal(1, GE_GameSettings.getMissionNum());
 		Ui.TapWait("gBtnplayBase");
 		Host.Drag(360, 900, 400, 900, 2);

@@ -9,10 +9,7 @@ public class ServicesTests
 	public void ARunReachesTheLeaderboardAndSigningOutHidesTheServiceButtons()
 	{
 		string dir = Play.Start();
-		Assert.Equal(ENGINE_MODE.gameplay, Race.FromMenu(frames: 900).engineMode);
-		Host.Frames(60);
-		Race.Crash();
-		Race.ToGameover();
+		Race.RunToGameover(900);
 		Ui.TapWait("gIconGameOverHome");
 		Ui.TapWait("gIconPlay");
 		long best = MGGameServices.GetAllTimeBest((DLeaderboard)Data.leaderboard.best_gym);
