@@ -155,10 +155,10 @@ public static class GE_GameSettings
 		return MGLocalStorage.getFloat("record_" + level, 0f);
 	}
 
-	// Leaderboard score: display units.
+	// Leaderboard score: the distance as the game shows it (rounded display units).
 	public static long divideDistanceValue(int raw)
 	{
-		return raw / 10;
+		return (long)Mathf.Round(raw / 10f);
 	}
 
 	public static void addToTotalDeatths(int n) { addInt("totalDeaths", n); }

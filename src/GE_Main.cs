@@ -84,7 +84,7 @@ public class GE_Main : MonoBehaviour
 			engine.init();
 			engine.doWebDemo();
 			engine.skipFirstTouch();
-			currentLevelType = LEVEL_TYPE.gymkhana;
+			currentLevelType = engine.levelType = LEVEL_TYPE.gymkhana;	// the demo's level (doWebDemo adds it)
 			MGMenuSystem.instance.openUIScreen<UI_Screen_Gameplay>();
 		} else if (!GE_GameSettings.hasPlayedTutorial) {
 			startLevel(LEVEL_TYPE.tutorial);
@@ -154,7 +154,7 @@ public class GE_Main : MonoBehaviour
 			flagCloudSaveRequired();
 	}
 
-	// Progress is written through MGLocalStorage as it changes; this marks a save point, taken in Update.
+	// Progress is written through MGLocalStorage as it changes; this asks for a cloud save, made in Update at the next safe point.
 	public void flagCloudSaveRequired()
 	{
 		_saveRequired = true;
@@ -192,6 +192,7 @@ public class GE_Main : MonoBehaviour
 		if (_saveRequired && (GE_GameEngine.instance == null || !GE_GameEngine.instance.carAlive)) {
 			_saveRequired = false;
 			Debug.Log("Progress saved: coins " + GE_GameSettings.numCoins + ", distance " + GE_GameSettings.totalDistance);
+			MGGameServices.SaveToCloud(MGLocalStorage.saveData);
 		}
 	}
 

@@ -54,7 +54,13 @@ public static class MGGameServices
 	}
 
 	public static void ShowLeaderboard(string id) {
-		Social.ShowLeaderboardUI();
+		Social.ShowLeaderboardUI(id);
+	}
+
+	// Hands the save to the game services' cloud save.
+	public static void SaveToCloud(byte[] data) {
+		if (!isReady) return;
+		Social.SaveToCloud(data);
 	}
 
 	public static void ShowAchievemnts() {

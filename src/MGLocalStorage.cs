@@ -29,9 +29,12 @@ public static class MGLocalStorage
 		return _values;
 	}}
 
+	// The save as it is written to the file.
+	public static byte[] saveData { get { return MGEncryptor.encrypt(JsonSerializer.Serialize(values)); } }
+
 	private static void save() {
 		Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-		File.WriteAllBytes(filePath, MGEncryptor.encrypt(JsonSerializer.Serialize(values)));
+		File.WriteAllBytes(filePath, saveData);
 	}
 
 	private static void set(string key, string val) {

@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The garage: one car at a time (the one asked for, else the selected car), its name and its
 /// state: owned (select it), for coins (buy), free (claim), store car (buy through the store) or
-/// locked (special and code cars). Next and previous step through the loaded cars; back goes to
-/// the class given to setBackClass (the main menu by default).
+/// locked (special cars; a code car is bought, claimed or unlocked by its code). Next and previous
+/// step through the loaded cars; back goes to the class given to setBackClass (the main menu by default).
 /// </summary>
 public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 {
@@ -80,7 +80,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 		{
 			createButtonSprite("gIconStore", handleStore, string.Empty).y = actionY;
 		}
-		else if (carData.specialUnlockID != string.Empty || carData.sponsorUnlockCode != string.Empty)
+		else if (carData.specialUnlockID != string.Empty)
 		{
 			createSprite("gLockIcon").y = actionY;
 		}

@@ -316,7 +316,10 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
             if (MGGameServices.TimeSinceLeaderboardRefresh > 60)
                 MGGameServices.RefreshAllLeaderboards();
             else
+            {
                 Debug.Log("Leaderboards Refreshed in last 60 seconds, so cancelling refresh.");
+                DisplayScores();
+            }
         }
         catch (Exception e)
         {

@@ -6,6 +6,13 @@ using UnityEngine;
 /// </summary>
 public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 {
+	// The first screen: the back key stays here.
+	public override void init()
+	{
+		base.init();
+		_handleBackButton = false;
+	}
+
 	protected override void createScreenArrangement()
 	{
 		base.createScreenArrangement();

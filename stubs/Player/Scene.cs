@@ -86,7 +86,9 @@ public static class Scene
 		}
 
 		GameObject sound = new GameObject("engineSound");
-		sound.AddComponent<AudioSource>().loop = true;
+		AudioSource engineAudio = sound.AddComponent<AudioSource>();
+		engineAudio.loop = true;
+		engineAudio.clip = (AudioClip)Resources.Load("sound/engineLoop", typeof(AudioClip));
 		a.engineSound = sound.transform;
 		a.engineTransform = engine().transform;
 		a.menuTransform = menu().transform;
@@ -267,6 +269,8 @@ public static class Scene
 		police.sirenFlareBlue.SetActive(false);
 		police.sirenSound = obj(police.gameObject, "siren", Vector3.zero).AddComponent<AudioSource>();
 		police.sirenSound.loop = true;
+		police.sirenSound.playOnAwake = false;
+		police.sirenSound.clip = (AudioClip)Resources.Load("sound/siren", typeof(AudioClip));
 
 		GE_PlayerCar_Tank tank = car<GE_PlayerCar_Tank>(SpecialCar, "Tank", 2);
 		tank.specialUnlockID = "hasHitCow";

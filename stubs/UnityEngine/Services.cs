@@ -138,12 +138,15 @@ namespace UnityEngine
 		}
 		public static void LoadScores(string board, Action<IScore[]> callback) =>
 			callback?.Invoke(scores.TryGetValue(board, out var s) ? new IScore[] { s } : new IScore[0]);
-		public static void LoadAchievements(Action<IAchievement[]> callback) => callback?.Invoke(achievements.Values.ToArray<IAchievement>());
-		public static void ShowAchievementsUI() => Application.HostPrint("game services: achievements");
+		public static void ShowAchievementsUI() => Application.HostPrint("game services: achievements " + string.Join(", ", achievements.Values.Where(a => a.completed).Select(a => a.id)));
 		public static void ShowLeaderboardUI() => Application.HostPrint("game services: leaderboards");
+		// stand-in only (Unity's Social has neither: the platform's own services give one board's view and a cloud save)
+		public static void ShowLeaderboardUI(string board) => Application.HostPrint("game services: leaderboard " + board);
+		public static byte[] cloudSave { get; private set; }
+		public static void SaveToCloud(byte[] data) { cloudSave = data; Application.HostPrint("game services: cloud save " + data.Length + " bytes"); }
 		// stand-in only (Unity's Social has no sign-out)
 		public static void SignOut() { user.authenticated = false; }
-		internal static void Reset() { user = new LocalUser(); scores.Clear(); achievements.Clear(); }
+		internal static void Reset() { user = new LocalUser(); scores.Clear(); achievements.Clear(); cloudSave = null; }
 
 		class LocalUser : ILocalUser
 		{
@@ -158,7 +161,7 @@ namespace UnityEngine
 			public DateTime date { get; set; }
 			public string userID { get; set; }
 		}
-		class Achievement : IAchievement
+		class Achievement
 		{
 			public string id { get; set; }
 			public double percentCompleted { get; set; }
@@ -181,10 +184,5 @@ namespace UnityEngine.SocialPlatforms
 		long value { get; set; }
 		DateTime date { get; }
 		string userID { get; }
-	}
-	public interface IAchievement
-	{
-		string id { get; set; }
-		bool completed { get; }
 	}
 }

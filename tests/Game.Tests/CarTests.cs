@@ -37,7 +37,7 @@ public class CarTests
 		Assert.False(car.sirenFlareRed.activeSelf);
 		Play.RunUntil(() => GE_GameEngine.instance.getPlayerDist() > 2000, 3000);
 		Host.Frames(2);
-		Assert.True(car.sirenFlareRed.activeSelf && car.sirenFlareBlue.activeSelf);
+		Assert.True(car.sirenFlareRed.activeSelf && car.sirenFlareBlue.activeSelf && car.sirenSound.isPlaying);
 	}
 
 	[Fact]
@@ -56,6 +56,21 @@ public class CarTests
 		} finally {
 			Billing.SetPaidForTest("piggybank", false);
 		}
+	}
+
+	// With the coin car owned and the free car's time over (trusted time from the server), the code car is the free car.
+	[Fact]
+	public void TheCodeCarIsClaimedAsTheFreeCar()
+	{
+		Server.Start(Server.ReadServerURL());
+		Play.Start();
+		GE_GameSettings.setCarOwned("police");
+		MGLocalStorage.setString("freebieAnchor", System.DateTime.UtcNow.AddDays(-1).Ticks.ToString());
+		Assert.True(Play.RunUntil(() => GE_Timer.instance.statusOk(), 300));
+		MGMenuSystem.instance.openUIScreen<UI_Screen_CarSelect>("tractor");
+		Host.Frames(30);
+		Ui.TapWait("Free Car");
+		Assert.True(GE_GameSettings.isCarOwned("tractor"));
 	}
 
 	[Fact]

@@ -138,16 +138,16 @@ public class RaceTests
 		Assert.True(e.activeCar.z > z + 50f);
 	}
 
-	// The saved camera mode is the engine's; past 5 it falls back to the chase camera.
+	// A saved trailer camera mode (1 to 5) keeps the race in its intro; past 5 the chase camera takes it into gameplay.
 	[Fact]
 	public void SavedCameraModeIsUsed()
 	{
 		Play.Start();
 		MGLocalStorage.setInt("cameraMode", 4);
-		Assert.Equal(4, race(frames: 5).cameraMode);
+		Assert.Equal(ENGINE_MODE.intro, race().engineMode);
 		Play.Start();
 		MGLocalStorage.setInt("cameraMode", 7);
-		Assert.Equal(0, race(frames: 5).cameraMode);
+		Assert.Equal(ENGINE_MODE.gameplay, race().engineMode);
 	}
 
 	// The nearest prop of that kind ahead of the car, driving on until a piece with one comes up.
@@ -188,6 +188,7 @@ public class RaceTests
 		Host.Frames(60);
 		GE_GameEngine e = GE_GameEngine.instance;
 		Assert.Equal("UI_Screen_Gameplay", Play.Screen());
+		Assert.Equal(LEVEL_TYPE.gymkhana, e.levelType);
 		Assert.Empty(Object.FindObjectsOfType<GE_TrackPiece>());
 		Host.Key(KeyCode.RightArrow, 10);
 		Host.Frames(20);

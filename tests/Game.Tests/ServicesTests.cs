@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Xunit;
 
 public class ServicesTests
@@ -10,6 +9,8 @@ public class ServicesTests
 	{
 		string dir = Play.Start();
 		Race.RunToGameover(900);
+		Assert.Contains("record_gymkhana", MGEncryptor.decrypt(Social.cloudSave));
+		Assert.Contains("game services: leaderboard " + (string)Data.leaderboard.best_gym, Ui.Tap("gIconGameOverLeaderboard"));
 		Ui.TapWait("gIconGameOverHome");
 		Ui.TapWait("gIconPlay");
 		long best = MGGameServices.GetAllTimeBest((DLeaderboard)Data.leaderboard.best_gym);
@@ -39,6 +40,21 @@ public class ServicesTests
 		Assert.Contains("game services: achievements", Ui.Tap("Achievements"));
 	}
 
+	// The boards hold the distance as the game shows it (795 raw is 80), and level select opened again within
+	// a minute of the last refresh shows the bests already loaded.
+	[Fact]
+	public void TheBoardsShowTheDistanceAsShownAlsoOnReopening()
+	{
+		Play.Start();
+		Race.FromMenu().setDistanceRecord(795);
+		GE_Main.instance.closeGame(true, true);
+		Host.Frames(60);
+		Assert.Equal(3, Regex.Matches(Host.ScreenText(), "text \"80\"").Count);
+		Ui.TapWait("gIconBack");
+		Ui.TapWait("gIconPlay");
+		Assert.Equal(3, Regex.Matches(Host.ScreenText(), "text \"80\"").Count);
+	}
+
 	[Fact]
 	public void AboutOpensEachLinkAndSetsTheCreditsAchievement()
 	{
@@ -46,8 +62,8 @@ public class ServicesTests
 		Ui.TapWait("gIconAbout");
 		foreach (string logo in new[] {"gLogoYT", "gLogoFB", "gLogoTwitter", "gLogoCALVAVEXSite"})
 			Assert.Contains("open URL: http", Ui.Tap(logo));
-		IAchievement[] got = null;
-		Social.LoadAchievements(a => got = a);
-		Assert.Contains(got, a => a.id == (string)Data.achievement.view_credits && a.completed);
+		Ui.TapWait("gIconBack");
+		Ui.TapWait("gIconGameServices");
+		Assert.Contains((string)Data.achievement.view_credits, Ui.Tap("Achievements"));
 	}
 }

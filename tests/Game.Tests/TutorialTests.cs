@@ -15,6 +15,11 @@ public class TutorialTests
 		Assert.Contains("text \"" + left + "\"", Host.ScreenText());
 		Assert.True(Play.RunUntil(() => Play.Screen() == "UI_Screen_LevelSelect", 1000));
 		Assert.True(GE_GameSettings.hasPlayedTutorial);
+		// Back opens the main menu, the first screen: the back key stays there.
+		Ui.TapWait("gIconBack");
+		Host.Key(KeyCode.Escape);
+		Host.Frames(30);
+		Assert.Equal("UI_Screen_MainMenu", Play.Screen());
 
 		Play.Start(dir, fresh: true);
 		Assert.Equal("UI_Screen_MainMenu", Play.Screen());
