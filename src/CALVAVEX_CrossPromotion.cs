@@ -85,8 +85,11 @@ public class CALVAVEX_CrossPromotion : MonoBehaviour {
 		string cpImage = string.Empty;
 		// With no server value the cooldown is 0 hours, meaning any elapsed time passes it.
 		hoursBetweenCrossPromoBanners = MGServerData.instance.getFloat("crosspromocooldown", 0);
-		cpLink = "https://" + MGServerData.instance.getString("crosspromolink", string.Empty);
-		cpImage = "https://" + MGServerData.instance.getString("crosspromoimage", string.Empty);
+		cpLink = MGServerData.instance.getString("crosspromolink", string.Empty);
+		cpImage = MGServerData.instance.getString("crosspromoimage", string.Empty);
+		// A missing value stays empty, so CreateCrossPromotion aborts on it.
+		if(cpLink != string.Empty) cpLink = "https://" + cpLink;
+		if(cpImage != string.Empty) cpImage = "https://" + cpImage;
 		Debug.Log("***************** CROSS PROMO URL " + cpImage);
 		SetUrls(cpImage, cpLink);
 	}
@@ -229,7 +232,7 @@ public class CALVAVEX_CrossPromotion : MonoBehaviour {
 		else if(!IsPastCooldown(out tempCooldownRemaining)) // Past cooldown?
 		{
 			if(CALVAVEXWrappersCore.LogLevel >= LogLevel.Medium) Debug.Log("CALVAVEX Cross Promotion: Aborted early - Cooldown remaining: " + tempCooldownRemaining);
-			Instance.CloseBanner ();
+			if(IsBannerOpen) Instance.CloseBanner ();	// a close starts the cooldown afresh and sets timeScale to 1, so only over a banner
 			return;
 		}
 		else if(string.IsNullOrEmpty(Instance.bannerURL) || string.IsNullOrEmpty(Instance.linkURL)) // Empty URL's?
@@ -344,10 +347,12 @@ public class CALVAVEX_CrossPromotion : MonoBehaviour {
 
 	public static void Abort()
 	{
-		if(Instance == null || !IsBannerOpen) return;
+		if(Instance == null) return;
+		// Also stops a download still under way, so its banner never opens.
+		Instance.StopAllCoroutines();
+		if(!IsBannerOpen) return;
 		if(CALVAVEXWrappersCore.LogLevel >= LogLevel.Medium) Debug.Log("CALVAVEX Cross Promotion: Cross promotion aborted");
 
-		Instance.StopAllCoroutines();
 		Instance.CloseBanner();
 	}
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-public class GE_Advertising
+public class GE_Advertising : MonoBehaviour
 {
 	public delegate void RewardAdFinished();
 	public delegate void RewardAdOpened();
@@ -35,6 +35,7 @@ public class GE_Advertising
         RegisterEvents();
 
         StartAdvertisers();
+        CALVAVEXWrappersCore.CreateComponentInstance<GE_Advertising>();	// gets the pause and resume notices for the ad SDK
     }
 	
 	public static void StartAdvertisers()

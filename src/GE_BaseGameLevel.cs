@@ -615,6 +615,11 @@ public class GE_BaseGameLevel : MGCoreSystem
                     GE_GameEngine.instance.addDistanceReached(distToRecord);
                     _lastRecordedCarPosition = GE_GameEngine.instance.activeCar.transform.position;
                 }
+                else
+                {
+                    //too long off the furthest z: the way back to it is not credited either
+                    _lastRecordedCarPosition = GE_GameEngine.instance.activeCar.transform.position;
+                }
             }
             
 

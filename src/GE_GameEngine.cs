@@ -1616,7 +1616,7 @@ public class GE_GameEngine : MGCoreSystem
                     _steerPointCurrent = 0f;
                     _steerPointAnchor = 0f;
                 }
-                _playerCar.visible = false;
+                _playerCar.visible = true;
                 // Steering comes from horizontal drag distance from the touch anchor, in pixels.
                 // It is corrected for the device form factor, but only when that correction is
                 // non-zero, to avoid dividing by zero.
@@ -1877,10 +1877,10 @@ public class GE_GameEngine : MGCoreSystem
             _showAdOnRestart = false;
 
             GE_GameSettings.currentNumAdlessRaces = 0;
-            GE_Main.instance.timeSinceLastAd = 0f;
 
             int numVoluntaryAdsSeen = MGLocalStorage.getInt("numInvoluntaryAdsSeen", 0);
             GE_Analytics.SeeAdInvoluntary((int)GE_Main.instance.timeSinceLastAd, numVoluntaryAdsSeen);
+            GE_Main.instance.timeSinceLastAd = 0f;
             numVoluntaryAdsSeen ++;
             MGLocalStorage.setInt("numInvoluntaryAdsSeen", numVoluntaryAdsSeen);
 

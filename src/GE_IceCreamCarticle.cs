@@ -14,12 +14,13 @@ public class GE_IceCreamCarticle : MonoBehaviour
 	void OnCollisionEnter(Collision other)
     {
 		// Freezes the blob on first contact, hides it and shows child 0 as the splat.
+		Vector3 velocity = this.GetComponent<Rigidbody>().velocity;
 		this.GetComponent<Rigidbody>().isKinematic = true;
 		this.GetComponent<MeshRenderer>().enabled = false;
 		this.transform.GetChild(0).gameObject.SetActive(true);
 
 		// Aims the splat along the velocity the body has at the time of contact.
-		this.transform.GetChild(0).transform.LookAt(this.GetComponent<Rigidbody>().velocity, Vector3.up);
+		this.transform.GetChild(0).transform.LookAt(this.transform.position + velocity, Vector3.up);
 		this.transform.GetChild(0).GetComponent<MeshRenderer>().sharedMaterial = splatMaterial;
 	}
 }

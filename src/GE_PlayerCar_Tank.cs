@@ -8,6 +8,7 @@ public class GE_PlayerCar_Tank : GE_PlayerCar {
 	public GameObject _turretObject;
 	public bool _turretIndependent = true;
 	public float _turrentRotationSpeed = 1f;
+	int _cannonMark;	// the last thousand mark the cannon fired at
 
 	public override void Update () {
 		base.Update ();
@@ -19,9 +20,9 @@ public class GE_PlayerCar_Tank : GE_PlayerCar {
 		for (int i = 0; i < treadRenderers.Length; i++) {
 			treadRenderers[i].material.SetTextureOffset("_MainTex", new Vector2(0f, _treadOffset));
 		}
-		// Fires whenever the integer distance is a multiple of 1000 past 900, on every frame that
-		// stays on that value, so one mark can fire more than once.
-		if (GE_GameEngine.instance != null && (int)GE_GameEngine.instance.getPlayerDist() % 1000 == 0 && GE_GameEngine.instance.getPlayerDist() > 900f) {
+		// Fires once as the distance passes each multiple of 1000.
+		if (GE_GameEngine.instance != null && (int)GE_GameEngine.instance.getPlayerDist() / 1000 > _cannonMark && GE_GameEngine.instance.getPlayerDist() > 900f) {
+			_cannonMark = (int)GE_GameEngine.instance.getPlayerDist() / 1000;
 			FireCannon();
 		}
 		if (!isInUI && _turretIndependent && velocity.magnitude > 0 && !replayMode) {

@@ -31,13 +31,14 @@ public class GE_TrackSmokeParticle : MGBaseObject
     }
 
     /// <summary>
-    /// Restores the full lifespan on reuse from the pool.
+    /// Restores the full lifespan and clears the time off screen on reuse from the pool.
     /// </summary>
     override public void refresh()
     {
         base.refresh();
 
         _lifespan = 1.0f;
+        _invisTimer = 0;
     }
 
     override public void Update()
@@ -46,7 +47,7 @@ public class GE_TrackSmokeParticle : MGBaseObject
 
         if (GE_GameEngine.instance.engineMode == ENGINE_MODE.gameplay)
         {
-            // _invisTimer is never reset, so time off screen adds up over the puff's whole life.
+            // _invisTimer is not reset when the puff comes back on screen, so time off screen adds up over its life.
             if (GetComponent<Renderer>().isVisible == false){
                 _invisTimer += MGTime.deltaTime;
                 if (_invisTimer > 0.25f)
@@ -67,7 +68,7 @@ public class GE_TrackSmokeParticle : MGBaseObject
             x += vx * MGTime.delta50;
             z += vz * MGTime.delta50;
             vx += (0 - vx) * 0.01f * MGTime.deltaP;
-            vy += (0 - vy) * 0.01f * MGTime.deltaP;
+            vz += (0 - vz) * 0.01f * MGTime.deltaP;
             // Lifespan 1 falls at twice real time, which gives about 0.5 s.
             _lifespan -= MGTime.deltaTime * 2;
 

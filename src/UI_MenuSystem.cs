@@ -19,16 +19,15 @@ public class UI_MenuSystem : MGMenuSystem
 				if (_uiCamera != null)
 				{
 						// Centers the camera in depth and fits the ortho size; the fixed z of -750
-						// set afterwards wins, and it also runs when no camera was found.
+						// set afterwards wins.
 						_uiCamera.transform.position = new Vector3(0, 0, -_uiCamera.farClipPlane * 0.5f);
 						recalculateOrtho();
+						_uiCamera.transform.position = new Vector3(0, 0, -750.0f);
 				}
 				else
 				{
 						Debug.LogWarning("UISystem can't find a camera");
 				}
-			
-				_uiCamera.transform.position = new Vector3(0, 0, -750.0f);
 		}
 		
 		public void recalculateOrtho()
@@ -53,12 +52,12 @@ public class UI_MenuSystem : MGMenuSystem
 		{
 			if (!enabled) return;
 			
-			if(GE_GameEngine.instance != null){
+			if(GE_GameEngine.instance != null && _uiCamera != null){
 					// Over a running game only depth is cleared so the scene shows through;
 					// without it the background is a solid color.
 					_uiCamera.clearFlags = CameraClearFlags.Depth;
 			}
-			else{
+			else if(_uiCamera != null){
 					_uiCamera.clearFlags = CameraClearFlags.SolidColor;
 			}
 			

@@ -220,7 +220,7 @@ public class UI_Screen_Gameover : UI_Screen_Thumbdrift_Base
 			
 			
 			// Check to see if we have enough coins
-			if (GE_GameSettings.numCoins > GE_GameSettings.carCost || 
+			if (GE_GameSettings.numCoins >= GE_GameSettings.carCost || 
 				(GE_GameSettings.freebieAvailable && GE_Timer.instance.statusOk()) ) {
 			
 				// OMG user is rich
@@ -479,10 +479,9 @@ public class UI_Screen_Gameover : UI_Screen_Thumbdrift_Base
 				if (_coinAnimationTimer > 2.1f){
 					
 					_coinAnimationSubTimer += MGTime.deltaTime;
-					// The sub-timer is never reset, so after the first 0.15 s one coin moves every
-					// frame, e.g. 100 coins take about 100 frames.
+					// One coin moves every 0.15 s.
 					if (_coinAnimationSubTimer > 0.15f ) {
-					
+						_coinAnimationSubTimer = 0;
 						_numCoinsEarned--;
 						_numCoinsPre++;
 						

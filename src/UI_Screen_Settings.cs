@@ -319,7 +319,7 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		// current: 500 earned and 120 held gives 380.
 		string subData = "A: " + GE_GameSettings.totalDistanceAdjusted + " | B: " + GE_GameSettings.getMissionNum() + " | C: " + GE_GameSettings.missionsSkipped + " | D: " + GE_GameSettings.totalCoinsAllTime + " | E: " + (GE_GameSettings.totalCoinsAllTime - GE_GameSettings.numCoins) + " | F: " + GE_GameSettings.numCarsOwned + " | G: " + GE_GameSettings.totalDeaths;
 		
-		string otherBodyInfo = "Build: " + GE_Main.instance.vnum + "\nOS: " + SystemInfo.operatingSystem + "\nModel: " + SystemInfo.deviceModel + "\nNotifications: " + !MGNotifications.isNotificationsAllowed + "\nRemove Ads: " + (GE_GameSettings.useAds == false) + "\nLang: " + Application.systemLanguage + "/" + GE_GameSettings.chosenLanguage.ToString() + "\nNetwork: " + NetChecker.Instance.isNetVerified() + "\nStats: [" + subData + "]";
+		string otherBodyInfo = "Build: " + GE_Main.instance.vnum + "\nOS: " + SystemInfo.operatingSystem + "\nModel: " + SystemInfo.deviceModel + "\nNotifications: " + MGNotifications.isNotificationsAllowed + "\nRemove Ads: " + (GE_GameSettings.useAds == false) + "\nLang: " + Application.systemLanguage + "/" + GE_GameSettings.chosenLanguage.ToString() + "\nNetwork: " + NetChecker.Instance.isNetVerified() + "\nStats: [" + subData + "]";
 		
 		// The whole body is escaped once here. Newlines become %0A, so the mail client keeps the
 		// line breaks.

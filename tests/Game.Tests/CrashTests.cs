@@ -20,7 +20,7 @@ public class CrashTests
 		Assert.Equal(raw, GE_GameSettings.getDistanceRecord(LEVEL_TYPE.gymkhana));
 		Assert.Equal(raw, GE_GameSettings.totalDistance);
 		Assert.Equal(1, GE_GameSettings.totalDeaths);
-		Host.Frames(180 + coins);
+		Host.Frames(140 + 10 * coins);	// 2.1 s, then a coin each 0.15 s
 		Assert.Contains("text \"" + coins + "\"", Host.ScreenText());
 	}
 

@@ -161,7 +161,7 @@ public class RaceTests
 		return null;
 	}
 
-	// The boom gate lifts as the car comes within 50 along z; the ice-cream blob splats harmlessly.
+	// The boom gate lifts as the car comes within 50 along z; the ice-cream blob splats harmlessly along its flight; the car stays shown.
 	[Fact]
 	public void CityGateLiftsAndBlobSplats()
 	{
@@ -173,10 +173,13 @@ public class RaceTests
 		Assert.True(Mathf.DeltaAngle(0f, gate.transform.eulerAngles.z) < -80f);
 
 		GE_IceCreamCarticle blob = Ahead<GE_IceCreamCarticle>(e, 5f);
+		blob.GetComponent<Rigidbody>().velocity = Vector3.right * 3f;
 		while (e.activeCar.z < blob.transform.position.z + 5f) Host.Frames(1);
 		Assert.True(blob.transform.GetChild(0).gameObject.activeSelf);
 		Assert.False(blob.GetComponent<MeshRenderer>().enabled);
+		Assert.True(blob.transform.GetChild(0).forward.x > 0.99f);	// the splat lies along the blob's flight
 		Assert.True(e.carAlive);
+		Assert.True(e.activeCar.visible);
 	}
 
 	// The web demo: straight into a race on the ground with no track, steerable, analytics off.

@@ -23,9 +23,12 @@ public class ServerTests
 		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
 		Assert.Equal(1f, Time.timeScale);
 
+		string viewed = System.DateTime.UtcNow.AddHours(-1).ToString();
+		PlayerPrefs.SetString("CrossPromoTime", viewed);
 		Play.Start(dir);
 		Host.Frames(40);
 		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
+		Assert.Equal(viewed, PlayerPrefs.GetString("CrossPromoTime"));	// a launch inside the cooldown doesn't restart it
 	}
 
 	[Fact]
@@ -44,7 +47,7 @@ public class ServerTests
 		}
 	}
 
-	// A tap inside the banner, off the cross, opens the link and closes it; a race started under it aborts it.
+	// A tap inside the banner, off the cross, opens the link and closes it; a race started under it, or under its download, aborts it.
 	[Fact]
 	public void TappingTheBannerOpensTheLinkAndARaceAbortsIt()
 	{
@@ -59,6 +62,17 @@ public class ServerTests
 		Play.Start(dir);
 		Host.Frames(40);
 		Assert.True(CALVAVEX_CrossPromotion.IsBannerOpen);
+		GE_Main.instance.startLevel(LEVEL_TYPE.gymkhana);
+		Host.Frames(30);
+		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
+		Assert.Equal(1f, Time.timeScale);
+
+		// A race started while the image is still downloading: no banner opens over it.
+		PlayerPrefs.DeleteKey("CrossPromoTime");
+		System.IO.File.Delete(System.IO.Path.Combine(dir, "log.txt"));
+		Host.Start(dir);
+		Assert.True(Play.RunUntil(() => System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "log.txt")).Contains("Checking for cross promotions"), 40));
+		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
 		GE_Main.instance.startLevel(LEVEL_TYPE.gymkhana);
 		Host.Frames(30);
 		Assert.False(CALVAVEX_CrossPromotion.IsBannerOpen);
