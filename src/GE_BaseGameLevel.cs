@@ -562,9 +562,9 @@ public class GE_BaseGameLevel : MGCoreSystem
                 //calculate UV offset
                 float rawX = (((-_bigGround.x) / (_bigGround.transform.localScale.x * 2f)));
                 float rawZ = (((-_bigGround.z) / (_bigGround.transform.localScale.z * 2f)));
-                float EratX = MathLib.modFloat(rawX, 1);
-                float EratZ = MathLib.modFloat(rawZ, 1);
-                _bigGround.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(EratX, EratZ));
+                float uvOffsetX = MathLib.modFloat(rawX, 1);
+                float uvOffsetZ = MathLib.modFloat(rawZ, 1);
+                _bigGround.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(uvOffsetX, uvOffsetZ));
             }
         }
         
@@ -608,11 +608,9 @@ public class GE_BaseGameLevel : MGCoreSystem
                 if(_donutHackBuffer < _donutHackBufferThreshhold)
                 {
                     //we can safely record distance, the time we are not moving is not too long for a "donut"
-                    float distToRecord = 0;
                     // The first sample after a reset measures from the origin, since
                     // _lastRecordedCarPosition starts at zero.
-                    distToRecord = (GE_GameEngine.instance.activeCar.transform.position - _lastRecordedCarPosition).magnitude;
-                    GE_GameEngine.instance.addDistanceReached(distToRecord);
+                    GE_GameEngine.instance.addDistanceReached((GE_GameEngine.instance.activeCar.transform.position - _lastRecordedCarPosition).magnitude);
                     _lastRecordedCarPosition = GE_GameEngine.instance.activeCar.transform.position;
                 }
                 else

@@ -498,10 +498,9 @@ public class GE_GameEngine : MGCoreSystem
             else
                 gameCamera.farClipPlane = 310f;
             // improve performance: reduce culling mask to fit cubemap
-            int tmask;
             // The mask & 31 keeps the shift in range. NameToLayer returns -1 for an unknown name,
             // and -1 & 31 is 31.
-            gameCamera.cullingMask = tmask = gameCamera.cullingMask & ~(1 << (LayerMask.NameToLayer("skybox") & 31));
+            gameCamera.cullingMask = gameCamera.cullingMask & ~(1 << (LayerMask.NameToLayer("skybox") & 31));
 
             skyboxCamera.gameObject.SetActive(true);
 
@@ -515,8 +514,7 @@ public class GE_GameEngine : MGCoreSystem
         } else {
             // reset bigdistance far clip plane
             gameCamera.farClipPlane = 750f;
-            int tmask;
-            gameCamera.cullingMask = tmask = gameCamera.cullingMask & ~(1 << (LayerMask.NameToLayer("skybox") & 31));
+            gameCamera.cullingMask = gameCamera.cullingMask & ~(1 << (LayerMask.NameToLayer("skybox") & 31));
 
             skyboxCamera.gameObject.SetActive(true);
 
@@ -635,8 +633,7 @@ public class GE_GameEngine : MGCoreSystem
     /// Height over width, used directly as the FOV multiplier.
     /// </summary>
     public void calculateFOVAndFollowDist() {
-        float deviceRatio = (float)Screen.height / (float)Screen.width;
-        _camFOVMOdifier = deviceRatio;
+        _camFOVMOdifier = (float)Screen.height / (float)Screen.width;
     }
 
     /// <summary>
@@ -741,7 +738,7 @@ public class GE_GameEngine : MGCoreSystem
     public void setCarIsDead()
     {
         GE_Analytics.CrashCar(GE_Main.instance.currentLevelType.ToString(), (int)Mathf.Round(_distanceReached/10f), _numCoinsCollected);
-        GE_GameSettings.addToTotalDriftingTime((float)_timeSpentDrifting);
+        GE_GameSettings.addToTotalDriftingTime(_timeSpentDrifting);
         if (GE_GameSettings.totalDriftingTime > 5000f) {
             MGGameServices.SetAchievement(Data.achievement.drift_5000, true);
         }
@@ -1069,14 +1066,13 @@ public class GE_GameEngine : MGCoreSystem
         // Intro progress runs from 0 at the start position z = -250 to 1 at z = 0. _baseCamHeight
         // is only ever raised here, never lowered.
         float percentageTo_panOutPoint = Mathf.Clamp((_playerCar.z+250f)/250f, 0f, 1f);
-        float pCalc = percentageTo_panOutPoint;
-        if (_baseCamHeight < 0.75f+(1f*pCalc))
+        if (_baseCamHeight < 0.75f+(1f*percentageTo_panOutPoint))
         {
-            _baseCamHeight = 0.75f+(1f*pCalc);
+            _baseCamHeight = 0.75f+(1f*percentageTo_panOutPoint);
         }
         float camShake = Mathf.Sin(_camShakeVerticalSin)*_camShakeVerticalAmp;
-        gameCamera.transform.position = new Vector3(-5f, 0.75f+(1f*pCalc) + camShake, 0f);
-        gameCamera.transform.LookAt(_playerCar.transform.position+new Vector3(0f, 0.5f*pCalc, 0f));
+        gameCamera.transform.position = new Vector3(-5f, 0.75f+(1f*percentageTo_panOutPoint) + camShake, 0f);
+        gameCamera.transform.LookAt(_playerCar.transform.position+new Vector3(0f, 0.5f*percentageTo_panOutPoint, 0f));
 
         MGTools.rotateObjTowardsObj(gameCamera.gameObject, _playerCar.gameObject, 0.75f);
         gameCamera.fieldOfView = 60f+24f*_camFOVMOdifier;
@@ -1480,9 +1476,8 @@ public class GE_GameEngine : MGCoreSystem
             // A fixed ring of 180 snapshots is kept. Once full, the oldest object is moved to the
             // end and overwritten instead of allocating a new one. The size matches
             // _snapshotCount, which sizes the smoke pool's history.
-            if (_frameSnapshots.Count < 180) {
-                FrameSnapshot fs = new FrameSnapshot();
-                _frameSnapshots.Add(fs);
+            if (_frameSnapshots.Count < _snapshotCount) {
+                _frameSnapshots.Add(new FrameSnapshot());
             }else {
                 FrameSnapshot currentFS = _frameSnapshots[0];
                 _frameSnapshots.RemoveAt(0);
@@ -1675,16 +1670,16 @@ public class GE_GameEngine : MGCoreSystem
                 // Drag is normalised against 100/steerSensitivty pixels and clamped, then
                 // re-signed. With sensitivity 1, a 50-pixel drag gives 0.5, which becomes 2 after
                 // the *4 below.
-                float positionTurn2 = Mathf.Clamp(Mathf.Abs(positionTurn)/(100f/_playerCar.steerSensitivty), 0f, 1f); 
+                float normalizedTurn = Mathf.Clamp(Mathf.Abs(positionTurn)/(100f/_playerCar.steerSensitivty), 0f, 1f); 
                 if (positionTurn < 0f) {
-                    positionTurn2 *= -1f;
+                    normalizedTurn *= -1f;
                 }
-                float positionTurn101 = positionTurn2*4f;
+                float targetTurn = normalizedTurn*4f;
 
                 // Input eases toward the target by (1 - inputEase) each frame, and the target is
                 // mirrored by axisFlip. A full drag targets 4, so the ±3.4 clamp is what limits
                 // full lock.
-                _inputTurn += ((-positionTurn101*axisFlip)-_inputTurn)*(1f-inputEase);
+                _inputTurn += ((-targetTurn*axisFlip)-_inputTurn)*(1f-inputEase);
                 _inputTurn = Mathf.Clamp(_inputTurn, -3.4f, 3.4f);
 
                 _inputTurnLatent += ( (_inputTurn-_inputTurnLatent) * MGTime.delta10)*0.04f;
@@ -1878,11 +1873,11 @@ public class GE_GameEngine : MGCoreSystem
 
             GE_GameSettings.currentNumAdlessRaces = 0;
 
-            int numVoluntaryAdsSeen = MGLocalStorage.getInt("numInvoluntaryAdsSeen", 0);
-            GE_Analytics.SeeAdInvoluntary((int)GE_Main.instance.timeSinceLastAd, numVoluntaryAdsSeen);
+            int numInvoluntaryAdsSeen = MGLocalStorage.getInt("numInvoluntaryAdsSeen", 0);
+            GE_Analytics.SeeAdInvoluntary((int)GE_Main.instance.timeSinceLastAd, numInvoluntaryAdsSeen);
             GE_Main.instance.timeSinceLastAd = 0f;
-            numVoluntaryAdsSeen ++;
-            MGLocalStorage.setInt("numInvoluntaryAdsSeen", numVoluntaryAdsSeen);
+            numInvoluntaryAdsSeen ++;
+            MGLocalStorage.setInt("numInvoluntaryAdsSeen", numInvoluntaryAdsSeen);
 
             GE_Advertising.ShowInterstitial(actionAfterInterstitialComplete);
         }else {

@@ -236,10 +236,10 @@ public static class GE_GameSettings
 		Mission m = currentMission;
 		if (m == null || m.kind != kind || value < m.target) return;
 		currentMission = null;
-		int num = getMissionNum();
-		MGLocalStorage.setInt("missionsComplete", num);
+		int missionNum = getMissionNum();
+		MGLocalStorage.setInt("missionsComplete", missionNum);
 		GE_GameEngine.instance.addMissionCoins(m.coins);
-		GE_Analytics.PassMission(num);
+		GE_Analytics.PassMission(missionNum);
 	}
 
 	public static void checkMissionParams_coinCombo(int combo) { checkMission(MissionKind.coinCombo, combo); }

@@ -344,9 +344,9 @@ public class GE_PlayerCar:MGBaseObject{
 			
 			// At performance level 1 every 4th hull piece is hidden, at level 2 every 2nd; childID
 			// counts from 1, so on level 2 pieces 2, 4, 6 and so on are hidden.
-			int skipProplart = 2;
+			int hideEveryNth = 2;
 			if(GE_GameSettings.performanceLevel == 1){
-				skipProplart = 4;
+				hideEveryNth = 4;
 			}
 			
 			int childID = 0;
@@ -356,7 +356,7 @@ public class GE_PlayerCar:MGBaseObject{
 				
 				childID++;
 				if(GE_GameSettings.performanceLevel == 2 || GE_GameSettings.performanceLevel == 1){
-					if(childID%skipProplart == 0){
+					if(childID%hideEveryNth == 0){
 						child.gameObject.SetActive(false);
 						continue;
 					}
@@ -454,10 +454,10 @@ public class GE_PlayerCar:MGBaseObject{
 			Quaternion lr = w_model_fr_parent.transform.localRotation;
 			Vector3 euler = lr.eulerAngles;
 			Quaternion lrMod = Quaternion.Euler(new Vector3(zeroMod,euler.y,0));
-			float tollerance = Quaternion.Angle(Quaternion.identity,lrMod);
+			float steerAngle = Quaternion.Angle(Quaternion.identity,lrMod);
 			// Caps steering at about 45 degrees from straight ahead.
-			if(tollerance > 45){
-				w_model_fr_parent.transform.localRotation = Quaternion.RotateTowards(w_model_fr_parent.transform.localRotation,Quaternion.identity,tollerance-45f);
+			if(steerAngle > 45){
+				w_model_fr_parent.transform.localRotation = Quaternion.RotateTowards(w_model_fr_parent.transform.localRotation,Quaternion.identity,steerAngle-45f);
 			}
 			
 			w_model_fl.transform.Rotate(deg,0,0);

@@ -111,7 +111,7 @@ public class MGEncryptor
 	}
 	
 	private static byte[] swapBytes(byte[] encrypted, byte[] byteIV) {
-		int len = (int)encrypted.Length;
+		int len = encrypted.Length;
 		int start = System.Convert.ToInt16(byteIV[1]) % keyLength;
 		
 		for (int i = start; i < len; i += keyLength) {

@@ -96,11 +96,11 @@ public class UI_Screen_GameSocial : UI_Screen_Thumbdrift_Base {
 			
 			GE_PlayerCar car = createObj<GE_PlayerCar>( mostUsedCar );
 			setObjectInteraction( car, handleCarClicked );
-			GE_InvisCollider foofo = car.gameObject.GetComponent<GE_InvisCollider>();
+			GE_InvisCollider invisCollider = car.gameObject.GetComponent<GE_InvisCollider>();
 			
 			// The invisible collider is removed so the only interaction left on this display car
 			// is the click handler set just above.
-			Destroy( foofo );
+			Destroy( invisCollider );
 			
 			car.isInUI = true;
 			
