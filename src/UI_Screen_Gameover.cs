@@ -143,17 +143,17 @@ public class UI_Screen_Gameover : UI_Screen_Thumbdrift_Base
 		
 		
 		// Replay Button
-		MGBaseObject lbBtn = addHorizontalSlamItem("gBtnplayBase", new Vector3( 0, bottomButtonY, 0 ));
-		lbBtn.sy = 0.6f;
-		lbBtn.sx *= 3;
-		lbBtn.rz = MathLib.degreesToRadians(10);
+		MGBaseObject replayBtn = addHorizontalSlamItem("gBtnplayBase", new Vector3( 0, bottomButtonY, 0 ));
+		replayBtn.sy = 0.6f;
+		replayBtn.sx *= 3;
+		replayBtn.rz = MathLib.degreesToRadians(10);
 		
-		setObjectInteraction(lbBtn, handleReplay);
+		setObjectInteraction(replayBtn, handleReplay);
 		
-		MGBaseObject lbBtnIcon = createSprite("gRespawnIcon");
-		lbBtnIcon.s = 0.5f;
-		lbBtnIcon.y = bottomButtonY+17.5f;
-		lbBtnIcon.z -= 25;
+		MGBaseObject replayBtnIcon = createSprite("gRespawnIcon");
+		replayBtnIcon.s = 0.5f;
+		replayBtnIcon.y = bottomButtonY+17.5f;
+		replayBtnIcon.z -= 25;
 		
 		
 		// Announce new record
@@ -161,7 +161,7 @@ public class UI_Screen_Gameover : UI_Screen_Thumbdrift_Base
 		MGMeshUtil.setMeshColor(recordAnnouncement, new Color( 0,0,0,0.5f ), false, false );
 		recordAnnouncement.sx = rightBorder * 2 / 256 * 2;
 		recordAnnouncement.sy = 3.75f;
-		changeSlamPosition(recordAnnouncement, new Vector3( 0, bottomButtonY+lbBtn.h2+recordAnnouncement.h2-5, 25 ) );
+		changeSlamPosition(recordAnnouncement, new Vector3( 0, bottomButtonY+replayBtn.h2+recordAnnouncement.h2-5, 25 ) );
 		changeSlamDelay(recordAnnouncement, 0 );
 		
 		float buttonScale = 1;

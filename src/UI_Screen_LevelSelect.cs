@@ -141,7 +141,7 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 
 		////// car name text //////
 
-		MGTextField carName 			= (MGTextField)createText(playerCar.carDisplayName, MGTextField.hAlign.left, MGTextField.vAlign.center, GE_Assets.instance.color_UI_gold, GE_Assets.instance.englishFont, 42);
+		MGTextField carName 			= createText(playerCar.carDisplayName, MGTextField.hAlign.left, MGTextField.vAlign.center, GE_Assets.instance.color_UI_gold, GE_Assets.instance.englishFont, 42);
 		carName.transform.position 		= playerCar.transform.position + new Vector3(0f, -65f, 0f) + (slantForward * (220f + playerCar.uiNameShiftInLS) );
 
 
@@ -168,11 +168,11 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 
 		if (GE_Assets.instance.getNumNormalLockedCars() > 0 && GE_Timer.instance.statusOk())
 		{
-			_newCarDisplay 				= (MGTextField)createText(GE_CopyDeck.FreeCar, MGTextField.hAlign.center, MGTextField.vAlign.center, GE_Assets.instance.color_UI_gold, GE_Assets.instance.font_DINAlternateBold, 24);
+			_newCarDisplay 				= createText(GE_CopyDeck.FreeCar, MGTextField.hAlign.center, MGTextField.vAlign.center, GE_Assets.instance.color_UI_gold, GE_Assets.instance.font_DINAlternateBold, 24);
 			_newCarDisplay.transform.rotation = Quaternion.identity;
 			_newCarDisplay.y 			= topBorder - _newCarDisplay.h2 - 16f;
 
-			_timeDisplay 				= (MGTextField)createText(GE_CopyDeck.Available, MGTextField.hAlign.center, MGTextField.vAlign.center, null, GE_Assets.instance.font_DINAlternateBold, 24);
+			_timeDisplay 				= createText(GE_CopyDeck.Available, MGTextField.hAlign.center, MGTextField.vAlign.center, null, GE_Assets.instance.font_DINAlternateBold, 24);
 			_timeDisplay.transform.rotation = Quaternion.identity;
 			_timeDisplay.y 				= _newCarDisplay.y;
 			_timeDisplay.x 				= rightBorder - _timeDisplay.w2 - 16f;
@@ -212,18 +212,18 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 
 	private void createTrackBanner(string baseID, LEVEL_TYPE levelType, string sprite, string lvlTitleString, int distRequired, DataTypes.Leaderboard leaderboardID)
 	{
-		float maxYPos								= 0.6f;
+		float maxYScale								= 0.6f;
 		MGBaseObject trackBanner 					= addHorizontalSlamItem(sprite, new Vector3(0f, _bannerYStack, 0f), -1f);
 		// The banner is scaled to 1.5 times the screen width, and its vertical scale is then
 		// capped at 0.6.
 		trackBanner.s 								= (rightBorder * 2f / trackBanner.w) * 1.5f;
 
-		if (trackBanner.sy > maxYPos)
+		if (trackBanner.sy > maxYScale)
 		{
-			trackBanner.sy 							= maxYPos;
+			trackBanner.sy 							= maxYScale;
 		}
 
-		MGTextField levelTitle 						= (MGTextField)createText(lvlTitleString, MGTextField.hAlign.left, MGTextField.vAlign.center, levelColours[levelType], null, 0, rightBorder);
+		MGTextField levelTitle 						= createText(lvlTitleString, MGTextField.hAlign.left, MGTextField.vAlign.center, levelColours[levelType], null, 0, rightBorder);
 
 		float titleHeight							= levelTitle.h * 2.5f;
 
@@ -253,7 +253,7 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 		{
 			// Only unlocked banners get a tap handler, and the base id travels with it as the
 			// interaction's string value for handleLevelStart to read.
-			setObjectInteraction( (MGUIObject)trackBanner, handleLevelStart, MGUIInteraction.interactionPhase.all, 1f, baseID);
+			setObjectInteraction( trackBanner, handleLevelStart, MGUIInteraction.interactionPhase.all, 1f, baseID);
 			addLevelInfo(trackBanner, levelType, leaderboardID, levelTitle);
 		}
 		else
@@ -284,13 +284,13 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 		distRequiredIcon.y 							= yStack - 20f;
 		distRequiredIcon.lx 						= levelTitle.lx;
 
-		MGTextField distRequiredText				= (MGTextField)createText(GE_CopyDeck.DistanceRequired, MGTextField.hAlign.left, MGTextField.vAlign.center, new Color(0.6f, 0.6f, 0.6f, 0.6f), null, 24);
+		MGTextField distRequiredText				= createText(GE_CopyDeck.DistanceRequired, MGTextField.hAlign.left, MGTextField.vAlign.center, new Color(0.6f, 0.6f, 0.6f, 0.6f), null, 24);
 		distRequiredText.uText.alignment 			= TextAnchor.MiddleLeft;
 		distRequiredText.y 							= yStack - 20f;
 
 		distRequiredText.transform.position 		= distRequiredIcon.transform.position + slantForward * (distRequiredIcon.w + 10f);
 
-		MGTextField distanceText = (MGTextField)createText(GE_GameSettings.totalDistanceDisplay + " / " + dist.ToString("n0"), MGTextField.hAlign.left, MGTextField.vAlign.center, GE_Assets.instance.color_UI_gold, GE_Assets.instance.englishFont, 24);
+		MGTextField distanceText = createText(GE_GameSettings.totalDistanceDisplay + " / " + dist.ToString("n0"), MGTextField.hAlign.left, MGTextField.vAlign.center, GE_Assets.instance.color_UI_gold, GE_Assets.instance.englishFont, 24);
 
 		distanceText.uText.alignment 				= TextAnchor.MiddleLeft;
 		distanceText.y 								= yStack - 20f;
@@ -363,7 +363,7 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 
 		// The player's own record for the track, divided by 10, rounded and shown with thousands
 		// separators. For example, 12345 is shown as 1,235.
-		MGTextField allTimeTitle 				= (MGTextField)createText("" + (Mathf.Round(GE_GameSettings.getDistanceRecord(levelType) / 10f)).ToString("n0"), MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 58);
+		MGTextField allTimeTitle 				= createText("" + (Mathf.Round(GE_GameSettings.getDistanceRecord(levelType) / 10f)).ToString("n0"), MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 58);
 		allTimeTitle.transform.SetParent(parentObj.transform);
 		allTimeTitle.uText.alignment 			= TextAnchor.MiddleLeft;
 		allTimeTitle.lx 						= pinObj.lx + 80f;
@@ -380,59 +380,23 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 		// DisplayScores fills them later through the dictionaries.
 		if (MGGameServices.isReady)
 		{
-			MGTextField allTimeLabel				= (MGTextField)createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, null, 34);
-			allTimeLabel.transform.SetParent(parentObj.transform);
-			allTimeLabel.uText.alignment 			= TextAnchor.MiddleLeft;
-			allTimeLabel.lx 						= 120f;
-			allTimeLabel.ly 						= 51f;
-			allTimeLabel.lz 						= -63f;
+			MGTextField dailyLabel				= createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, null, 34);
+			dailyLabel.transform.SetParent(parentObj.transform);
+			dailyLabel.uText.alignment 			= TextAnchor.MiddleLeft;
+			dailyLabel.lx 						= 120f;
+			dailyLabel.ly 						= 51f;
+			dailyLabel.lz 						= -63f;
 
-			containTextInFrame(allTimeLabel, rightBorder * 0.42f, allTimeLabel.h );
+			containTextInFrame(dailyLabel, rightBorder * 0.42f, dailyLabel.h );
 
-			shade 									= allTimeLabel.gameObject.AddComponent<Shadow>();
+			shade 									= dailyLabel.gameObject.AddComponent<Shadow>();
 			shade.effectColor 						= new Color(0f, 0f, 0f, 0.5f);
 			shade.effectDistance 					= new Vector2(2.5f, -4f);
 
-			MGTextField allTime 					= (MGTextField)createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 36);
-			allTime.transform.SetParent(parentObj.transform);
-			allTime.uText.alignment 				= TextAnchor.MiddleLeft;
-			allTime.lx 								= 120f;
-			allTime.ly 								= -14f;
-			allTime.lz 								= -63f;
-
-			shade 									= allTime.gameObject.AddComponent<Shadow>();
-			shade.effectColor 						= new Color(0f, 0f, 0f, 0.5f);
-			shade.effectDistance 					= new Vector2(2.5f, -4f);
-
-
-			MGTextField name 						= (MGTextField)createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 24);
-			name.transform.SetParent(parentObj.transform);
-			name.uText.alignment 					= TextAnchor.MiddleLeft;
-			name.lx 								= 110f;
-			name.ly 								= -82f;
-			name.lz 								= -63f;
-
-			shade 									= name.gameObject.AddComponent<Shadow>();
-			shade.effectColor 						= new Color(0f, 0f, 0f, 0.5f);
-			shade.effectDistance 					= new Vector2(2.5f, -4f);
-
-			MGTextField dailyTitle 					= (MGTextField)createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, null, 34);
-			dailyTitle.transform.SetParent(parentObj.transform);
-			dailyTitle.uText.alignment 				= TextAnchor.MiddleLeft;
-			dailyTitle.lx 							= 400f;
-			dailyTitle.ly 							= 51f;
-			dailyTitle.lz 							= -63f;
-
-			containTextInFrame(dailyTitle, rightBorder * 0.63f, dailyTitle.h );
-
-			shade 									= dailyTitle.gameObject.AddComponent<Shadow>();
-			shade.effectColor 						= new Color(0f, 0f, 0f, 0.5f);
-			shade.effectDistance 					= new Vector2(2.5f, -4f);
-
-			MGTextField daily 						= (MGTextField)createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 36);
+			MGTextField daily 					= createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 36);
 			daily.transform.SetParent(parentObj.transform);
-			daily.uText.alignment 					= TextAnchor.MiddleLeft;
-			daily.lx 								= 400f;
+			daily.uText.alignment 				= TextAnchor.MiddleLeft;
+			daily.lx 								= 120f;
 			daily.ly 								= -14f;
 			daily.lz 								= -63f;
 
@@ -441,23 +405,59 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 			shade.effectDistance 					= new Vector2(2.5f, -4f);
 
 
-			MGTextField dailyName 					= (MGTextField)createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 24);
+			MGTextField dailyName 						= createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 24);
 			dailyName.transform.SetParent(parentObj.transform);
-			dailyName.uText.alignment 				= TextAnchor.MiddleLeft;
-			dailyName.lx 							= 390f;
-			dailyName.ly 							= -82f;
-			dailyName.lz 							= -63f;
+			dailyName.uText.alignment 					= TextAnchor.MiddleLeft;
+			dailyName.lx 								= 110f;
+			dailyName.ly 								= -82f;
+			dailyName.lz 								= -63f;
 
 			shade 									= dailyName.gameObject.AddComponent<Shadow>();
 			shade.effectColor 						= new Color(0f, 0f, 0f, 0.5f);
 			shade.effectDistance 					= new Vector2(2.5f, -4f);
 
-			RepopulateTextEntry(_allTimeBestTitle, leaderboard, dailyTitle);
-			RepopulateTextEntry(_allTimeBest, leaderboard, daily);
-			RepopulateTextEntry(_allTimeBestName, leaderboard, dailyName);
-			RepopulateTextEntry(_dailyBestTitle, leaderboard, allTimeLabel);
-			RepopulateTextEntry(_dailyBest, leaderboard, allTime);
-			RepopulateTextEntry(_dailyBestName, leaderboard, name);
+			MGTextField allTimeLabel 					= createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, null, 34);
+			allTimeLabel.transform.SetParent(parentObj.transform);
+			allTimeLabel.uText.alignment 				= TextAnchor.MiddleLeft;
+			allTimeLabel.lx 							= 400f;
+			allTimeLabel.ly 							= 51f;
+			allTimeLabel.lz 							= -63f;
+
+			containTextInFrame(allTimeLabel, rightBorder * 0.63f, allTimeLabel.h );
+
+			shade 									= allTimeLabel.gameObject.AddComponent<Shadow>();
+			shade.effectColor 						= new Color(0f, 0f, 0f, 0.5f);
+			shade.effectDistance 					= new Vector2(2.5f, -4f);
+
+			MGTextField allTime 						= createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 36);
+			allTime.transform.SetParent(parentObj.transform);
+			allTime.uText.alignment 					= TextAnchor.MiddleLeft;
+			allTime.lx 								= 400f;
+			allTime.ly 								= -14f;
+			allTime.lz 								= -63f;
+
+			shade 									= allTime.gameObject.AddComponent<Shadow>();
+			shade.effectColor 						= new Color(0f, 0f, 0f, 0.5f);
+			shade.effectDistance 					= new Vector2(2.5f, -4f);
+
+
+			MGTextField allTimeName 					= createText("", MGTextField.hAlign.left, MGTextField.vAlign.center, tColor, GE_Assets.instance.englishFont, 24);
+			allTimeName.transform.SetParent(parentObj.transform);
+			allTimeName.uText.alignment 				= TextAnchor.MiddleLeft;
+			allTimeName.lx 							= 390f;
+			allTimeName.ly 							= -82f;
+			allTimeName.lz 							= -63f;
+
+			shade 									= allTimeName.gameObject.AddComponent<Shadow>();
+			shade.effectColor 						= new Color(0f, 0f, 0f, 0.5f);
+			shade.effectDistance 					= new Vector2(2.5f, -4f);
+
+			RepopulateTextEntry(_allTimeBestTitle, leaderboard, allTimeLabel);
+			RepopulateTextEntry(_allTimeBest, leaderboard, allTime);
+			RepopulateTextEntry(_allTimeBestName, leaderboard, allTimeName);
+			RepopulateTextEntry(_dailyBestTitle, leaderboard, dailyLabel);
+			RepopulateTextEntry(_dailyBest, leaderboard, daily);
+			RepopulateTextEntry(_dailyBestName, leaderboard, dailyName);
 		}
 	}
 
@@ -465,14 +465,14 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 	/// Adds or replaces the field for this leaderboard id, so a rebuilt screen points at the new
 	/// text objects and not destroyed ones.
 	/// </summary>
-	void RepopulateTextEntry(Dictionary<string, MGTextField> dictEntry, DataTypes.Leaderboard levelType, MGTextField textField)
+	void RepopulateTextEntry(Dictionary<string, MGTextField> dictEntry, DataTypes.Leaderboard leaderboard, MGTextField textField)
 	{
-		if (!dictEntry.ContainsKey(levelType.ToString()))
+		if (!dictEntry.ContainsKey(leaderboard.ToString()))
 		{
-			dictEntry.Add(levelType.ToString(), textField);
+			dictEntry.Add(leaderboard.ToString(), textField);
 		}
 		else
-			dictEntry[levelType.ToString()] = textField;
+			dictEntry[leaderboard.ToString()] = textField;
 	}
 
 	private void handleSecretUnlock(MGUIInteraction uii)
@@ -597,8 +597,7 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 				string bestNameText = _allTimeBestName[id].uText.text;
 				// The enum value is cast to DLeaderboard and then to string to get the id the game
 				// services expect.
-				string tempBest = MGGameServices.GetAllTimeBestPlayer((string)(DLeaderboard)levelID);
-				string bestName = (string)tempBest;
+				string bestName = MGGameServices.GetAllTimeBestPlayer((string)(DLeaderboard)levelID);
 				Debug.Log("BEST: _" + bestName + "_");
 				// The name is written only while its field is still empty. Later leaderboard loads
 				// therefore never replace a name already shown during this arrangement.
@@ -610,7 +609,7 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 					// number appears without a name next to it.
 					if (_allTimeBestName[id].uText.text != string.Empty)
 					{
-						_allTimeBest[id].uText.text = (string)"" +
+						_allTimeBest[id].uText.text = "" +
 							MGGameServices.GetAllTimeBest((string)(DLeaderboard)levelID).ToString("n0");
 						_allTimeBestTitle[id].uText.text = GE_CopyDeck.AllTime;
 					}
@@ -627,8 +626,7 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 				string dailyNameText = _dailyBestName[id].uText.text;
 				// Double quotes in the player name become spaces before the name is compared and
 				// shown.
-				string tempDailyBest = string.Empty + MGGameServices.GetDailyBestPlayer((string)(DLeaderboard)levelID).Replace('"',' ');
-				string dailyName = (string)tempDailyBest;
+				string dailyName = string.Empty + MGGameServices.GetDailyBestPlayer((string)(DLeaderboard)levelID).Replace('"',' ');
 				Debug.Log("BEST: _" + dailyName + "_");
 				if (dailyNameText != dailyName && dailyNameText == string.Empty)
 				{
@@ -638,7 +636,7 @@ public class UI_Screen_LevelSelect  : UI_Screen_Thumbdrift_Base
 					// and title blank.
 					if (_dailyBestName[id].uText.text != string.Empty)
 					{
-						_dailyBest[id].uText.text = (string)"" +
+						_dailyBest[id].uText.text = "" +
 							MGGameServices.GetDailyBest((string)(DLeaderboard)levelID).ToString("n0");
 						_dailyBestTitle[id].uText.text = GE_CopyDeck.Today;
 					}

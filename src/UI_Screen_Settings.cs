@@ -95,15 +95,15 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 			toggleBtn.setCurrentFrame(1);
 		}
 
-		MGBaseObject greyBand0 = createSprite("gGreyBand");
+		MGBaseObject greyBand = createSprite("gGreyBand");
 		// The scale makes the band span the full width between both borders plus half its own
 		// width more. For example, rightBorder 400 and a sprite 200 wide gives 800/200 + 0.5 =
 		// 4.5.
-		greyBand0.sx = ((MGUIScreenBase.rightBorder*2) / greyBand0.w) + 0.5f;
-		greyBand0.y = toggleBtn.y;
-		greyBand0.rz = MathLib.degreesToRadians(10f);
+		greyBand.sx = ((MGUIScreenBase.rightBorder*2) / greyBand.w) + 0.5f;
+		greyBand.y = toggleBtn.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
 		// Sitting 5 behind its button keeps the band drawn underneath the row.
-		greyBand0.z = toggleBtn.z + 5;
+		greyBand.z = toggleBtn.z + 5;
 		
 		MGBaseObject toggleBtnSfx = createSprite("gToggleBtn");
 		setObjectInteraction(toggleBtnSfx, handleToggleSFX, MGUIInteraction.interactionPhase.all, 1);
@@ -112,8 +112,8 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		// 20 units so the tilted bands meet.
 		toggleBtnSfx.y = toggleBtn.y - toggleBtn.h2 - toggleBtnSfx.h2 + 20;
 		
-		MGTextField tfLab1 = createText( GE_CopyDeck.SoundFX );
-		tfLab1.transform.position = toggleBtnSfx.transform.position - slantForward * (tfLab1.w2 + toggleBtnSfx.w2 + 30) + new Vector3(-20, 20, 0);
+		MGTextField tfLabSfx = createText( GE_CopyDeck.SoundFX );
+		tfLabSfx.transform.position = toggleBtnSfx.transform.position - slantForward * (tfLabSfx.w2 + toggleBtnSfx.w2 + 30) + new Vector3(-20, 20, 0);
 		
 		_tsfxLabel = createText( GE_CopyDeck.On, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.black, null, 50);
 		_tsfxLabel.transform.position = toggleBtnSfx.transform.position + new Vector3(-18, 30, -50);
@@ -125,19 +125,19 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 			toggleBtnSfx.setCurrentFrame(1);
 		}
 		
-		greyBand0 = createSprite("gGreyBand");
-		greyBand0.sx = ((MGUIScreenBase.rightBorder*2) / greyBand0.w) + 0.5f;
-		greyBand0.y = toggleBtnSfx.y;
-		greyBand0.rz = MathLib.degreesToRadians(10f);
-		greyBand0.z = toggleBtnSfx.z + 5;
+		greyBand = createSprite("gGreyBand");
+		greyBand.sx = ((MGUIScreenBase.rightBorder*2) / greyBand.w) + 0.5f;
+		greyBand.y = toggleBtnSfx.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
+		greyBand.z = toggleBtnSfx.z + 5;
 
 		MGBaseObject toggleBtnCtrl = createSprite("gToggleBtn");
 		setObjectInteraction(toggleBtnCtrl, handleToggleControlFlip, MGUIInteraction.interactionPhase.all, 1);
 		toggleBtnCtrl.x = 120;
 		toggleBtnCtrl.y = toggleBtnSfx.y - toggleBtnSfx.h2 - toggleBtnCtrl.h2 + 20;
 		
-		MGTextField tfLab3 = createText( GE_CopyDeck.FlipControls);
-		tfLab3.transform.position = toggleBtnCtrl.transform.position - slantForward * (tfLab3.w2 + toggleBtnCtrl.w2 + 30) + new Vector3(-20, 20, 0);
+		MGTextField tfLabCtrl = createText( GE_CopyDeck.FlipControls);
+		tfLabCtrl.transform.position = toggleBtnCtrl.transform.position - slantForward * (tfLabCtrl.w2 + toggleBtnCtrl.w2 + 30) + new Vector3(-20, 20, 0);
 		
 		_tctrlLabel = createText( GE_CopyDeck.Off, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.black, null, 50);
 		_tctrlLabel.transform.position = toggleBtnCtrl.transform.position + new Vector3(-18, 30, -50);
@@ -156,11 +156,11 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 			toggleBtnCtrl.setCurrentFrame(0);
 		}
 		
-		greyBand0 = createSprite("gGreyBand");
-		greyBand0.sx = ((MGUIScreenBase.rightBorder*2) / greyBand0.w) + 0.5f;
-		greyBand0.y = toggleBtnCtrl.y;
-		greyBand0.rz = MathLib.degreesToRadians(10f);
-		greyBand0.z = toggleBtnCtrl.z + 5;
+		greyBand = createSprite("gGreyBand");
+		greyBand.sx = ((MGUIScreenBase.rightBorder*2) / greyBand.w) + 0.5f;
+		greyBand.y = toggleBtnCtrl.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
+		greyBand.z = toggleBtnCtrl.z + 5;
 
 		//QUALITY
 		MGBaseObject toggleBtnQuality = createSprite("gToggleBtn");
@@ -169,8 +169,8 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		toggleBtnQuality.y = toggleBtnCtrl.y - toggleBtnCtrl.h2 - toggleBtnQuality.h2 + 20;
 		toggleBtnQuality.setCurrentFrame(1);
 		
-		MGTextField tfLab1r = createText( GE_CopyDeck.GraphicsQuality );
-		tfLab1r.transform.position = toggleBtnQuality.transform.position - slantForward * (tfLab1r.w2 + toggleBtnQuality.w2 + 30) + new Vector3(-20, 20, 0);
+		MGTextField tfLabQuality = createText( GE_CopyDeck.GraphicsQuality );
+		tfLabQuality.transform.position = toggleBtnQuality.transform.position - slantForward * (tfLabQuality.w2 + toggleBtnQuality.w2 + 30) + new Vector3(-20, 20, 0);
 		
 		_tQualityLabel = createText( GE_CopyDeck.SliderMax, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.white, null, 50);
 		_tQualityLabel.transform.position = toggleBtnQuality.transform.position + new Vector3(-18, 30, -50);
@@ -198,11 +198,11 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		}
 
 
-		greyBand0 = createSprite("gGreyBand");
-		greyBand0.sx = ((MGUIScreenBase.rightBorder*2) / greyBand0.w) + 0.5f;
-		greyBand0.y = toggleBtnQuality.y;
-		greyBand0.rz = MathLib.degreesToRadians(10f);
-		greyBand0.z = toggleBtnQuality.z + 5;
+		greyBand = createSprite("gGreyBand");
+		greyBand.sx = ((MGUIScreenBase.rightBorder*2) / greyBand.w) + 0.5f;
+		greyBand.y = toggleBtnQuality.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
+		greyBand.z = toggleBtnQuality.z + 5;
 		
 		MGBaseObject toggleLanguage = createSprite("gToggleBtn");
 		setObjectInteraction(toggleLanguage, handleToggleLanguage, MGUIInteraction.interactionPhase.all, 1);
@@ -222,11 +222,11 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		// Language names vary widely in length, so the label is scaled to fit the toggle.
 		ScaleTextFitObject(_tLanguageLabel, toggleLanguage, 0.75f, 0.35f);
 		
-		greyBand0 = createSprite("gGreyBand");
-		greyBand0.sx = ((MGUIScreenBase.rightBorder*2) / greyBand0.w) + 0.5f;
-		greyBand0.y = toggleLanguage.y;
-		greyBand0.rz = MathLib.degreesToRadians(10f);
-		greyBand0.z = toggleLanguage.z + 5;
+		greyBand = createSprite("gGreyBand");
+		greyBand.sx = ((MGUIScreenBase.rightBorder*2) / greyBand.w) + 0.5f;
+		greyBand.y = toggleLanguage.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
+		greyBand.z = toggleLanguage.z + 5;
 
 		MGTextField.defaultFont = GE_Assets.instance.font_DINAlternateBold; 
 
