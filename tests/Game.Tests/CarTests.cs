@@ -1,4 +1,4 @@
-// Issue 10: the garage (buying, selecting, store, code and special cars) and the car variants, through the game.
+// The garage (buying, selecting, store, code and special cars) and the car variants, through the game.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Issues 3 and 4: the main menu's buttons, level select's banners and the race they start.
+// The main menu's buttons, level select's banners and the race they start.
 public class MenuTests
 {
 	[Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issues 5 and 15: a race on each track, its steering, coins, pause and focus rules, the track-side props, the web demo.
+// A race on each track, its steering, coins, pause and focus rules, the track-side props, the web demo.
 public class RaceTests
 {
 	// A race started from level select with every track open (desert: key D there), run into gameplay

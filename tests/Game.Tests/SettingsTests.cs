@@ -1,4 +1,4 @@
-// Issue 11: every settings switch is kept across launches and reaches what it drives; language, support,
+// Every settings switch is kept across launches and reaches what it drives; language, support,
 // codes and remove ads.
 using UnityEngine;
 using Xunit;
